@@ -364,7 +364,7 @@ namespace ADMIN
                 exceptionMode = true;
                 string msg = ADMIN.LANG.Lang.translateFormated("INIT", "EXCEPTION", "Error Has occured :\r\n{0}\r\n{1}\r\nIt is recommended that you close the program.\r\nDo you want the program to close?", "Wystąpił błąd :\r\n{0}\r\n{1}\r\nZaleca się zamknięcie programu.\r\nCzy chcesz aby program został zamknięty?", e.Exception.Message, e.Exception.StackTrace);
                 string title = ADMIN.LANG.Lang.translate("INIT", "EXCEPTION_TITLE", "SYSTEM ERROR :", "BŁĄD SYSTEMOWY :");
-                if (MessageBox.Show(msg, title, System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Error) == DialogResult.Yes)
+                if (MessageBox.Show(msg, title, MessageBoxButtons.YesNo, MessageBoxIcon.Error) == DialogResult.Yes)
                 {
                     Log.AddSysExc(e.Exception, false, true);
                     Application.Exit();

@@ -181,7 +181,7 @@ namespace REGISTER
 				// single-line one.
 				string preparedXML = codedXML.Replace("\r\n", "");
 
-				return PROCKI.DecryptData(preparedXML, key);
+				return INI_FILES.DecryptData(preparedXML, key);
 			}
 			catch (Exception e) { Log.AddException(e); }
 

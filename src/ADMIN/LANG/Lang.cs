@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Globalization;
 using System.ComponentModel;
-using ADMIN.PROCKI_CLASS;
 
 namespace ADMIN.LANG
 {
@@ -51,7 +50,7 @@ namespace ADMIN.LANG
             if (!string.IsNullOrEmpty(locale))
             {
                 if (!locale.EndsWith(".ini", StringComparison.OrdinalIgnoreCase)) locale += ".ini";
-                string file = PROCKI.exePathB + subFolder + locale;
+                string file = INIT.exePathB + subFolder + locale;
 
                 string dir = System.IO.Path.GetDirectoryName(file);
                 // The folder is created so that a later WriteLang can save a new language file.
@@ -102,7 +101,7 @@ namespace ADMIN.LANG
                     if (!withPath || locale.IndexOf("\\") < 0)
                     {
                         if (!locale.EndsWith(".ini", StringComparison.OrdinalIgnoreCase)) locale += ".ini";
-                        locale = PROCKI.exePathB + subFolder + System.IO.Path.GetFileName(locale);
+                        locale = INIT.exePathB + subFolder + System.IO.Path.GetFileName(locale);
                     }
                     ini.WriteIni(locale);
                     currentFileName = locale;

@@ -538,14 +538,14 @@ namespace ADMIN.PRINT
         private void prepare(Color gc)
         {
             // Without colours the pens are black. With colours they take the grid's line colour.
-            hPen = new Pen(Color.Black, printer.horizontalLineWidth);
-            vPen = new Pen(Color.Black, printer.verticalLineWidth);
+            hPen = new Pen(Color.Black, (float)printer.horizontalLineWidth);
+            vPen = new Pen(Color.Black, (float)printer.verticalLineWidth);
 
 
             if (printer.useColors)
             {
-                hPen = new Pen(gc, printer.horizontalLineWidth);
-                vPen = new Pen(gc, printer.verticalLineWidth); 
+                hPen = new Pen(gc, (float)printer.horizontalLineWidth);
+                vPen = new Pen(gc, (float)printer.verticalLineWidth); 
             }
 
             string drukarka_nazwa = printer.drukarka_nazwa;

@@ -87,7 +87,7 @@ namespace ADMIN.REGISTER
                 //ładowanie licencji z pliku, jeśli takowy istnieje
                 try
                 {
-                    string path = PROCKI.exePathB + "Licencja.rtf";
+                    string path = INIT.exePathB + "Licencja.rtf";
                     if (System.IO.File.Exists(path))
                     {
                         richTextBox1.LoadFile(path, RichTextBoxStreamType.RichText);

@@ -1,5 +1,4 @@
 using ADMIN;
-using ADMIN.PROCKI_CLASS;
 using System;
 using System.IO.Ports;
 using System.Threading;
