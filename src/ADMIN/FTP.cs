@@ -251,7 +251,8 @@ namespace ADMIN
 					}
 
                     // On success the open response is not disconnected here and the MemoryStream
-                    // is returned positioned at its end; callers must rewind it before reading.
+                    // is returned rewound to its start.
+                    result.Position = 0;
                     if (successed)
 					    return result;
 				}
