@@ -142,7 +142,7 @@ namespace Tests
             Assert.True(ftp.uploadFileFromArray("lista/a.txt", new byte[] { 1, 2, 3 }));
             Assert.True(ftp.uploadFileFromArray("lista/b.txt", new byte[] { 4 }));
 
-            DateTime mtime = File.GetLastWriteTimeUtc(Path.Combine(Dir, "lista/a.txt"));
+            DateTime mtime = File.GetLastWriteTime(Path.Combine(Dir, "lista/a.txt"));
             DateTime got = DateTime.Parse(ftp.getFileCreatedDateTime("lista/a.txt"));
             Assert.True(Math.Abs((got - mtime).TotalSeconds) < 2, got + " <> " + mtime);
             Assert.Equal("5000", new FTP("127.0.0.1", SizePeer("5000").ToString(), "u", "p", false, true, true, true).getFileSize("a.txt"));
