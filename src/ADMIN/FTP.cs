@@ -685,7 +685,7 @@ namespace ADMIN
 					{
 						// On a read error datetime stays null and null is returned, while a failed
 						// request returns an empty string.
-						datetime = sr.ReadToEnd();
+						datetime = ftpResponse.LastModified.ToString();
 					}
 					catch (Exception ex)
 					{
@@ -721,12 +721,12 @@ namespace ADMIN
 					ftpResponse = (FtpWebResponse)ftpRequest.GetResponse();
 					ftpStream = ftpResponse.GetResponseStream();
 					StreamReader sr = new StreamReader(ftpStream);
-					String fileSize = null;
+					String fileSize = ftpResponse.ContentLength.ToString();
 
 					try
 					{
-						// Peek returns -1 at end of stream, so an empty reply leaves fileSize
-						// null.
+						// The size comes in the SIZE reply (ContentLength); the data stream is
+						// empty, so this loop reads nothing.
 						while (sr.Peek() != -1)
 						{
 							fileSize = sr.ReadToEnd();
