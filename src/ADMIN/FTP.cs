@@ -770,9 +770,8 @@ namespace ADMIN
 					{
 						while (sr.Peek() != -1)
 						{
-							// Lines are joined with "|" and split again, so the result always ends
-							// with an empty entry, e.g. "a" and "b" give {"a","b",""}. No lines
-							// leaves Names null, Split throws, and the fallback {""} is returned.
+							// Lines are joined with "|" and split again without empty entries. No
+							// lines leaves Names null, Split throws, and the fallback {""} is returned.
 							Names = Names + sr.ReadLine() + "|";
 						}
 					}
@@ -785,7 +784,7 @@ namespace ADMIN
 					this.doDisconnect();
 					try
 					{
-						string[] fileNames = Names.Split("|".ToCharArray());
+						string[] fileNames = Names.Split("|".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
 						return fileNames;
 					}
 					catch (Exception) { }
@@ -832,7 +831,7 @@ namespace ADMIN
 					this.doDisconnect();
 					try
 					{
-						string[] fileNames = Names.Split("|".ToCharArray());
+						string[] fileNames = Names.Split("|".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
 						return fileNames;
 					}
 					catch (Exception ex)
