@@ -1,10 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
-using System.Threading;
 using ADMIN;
 using Xunit;
 
@@ -27,28 +24,6 @@ namespace Tests
             FTP_controller.Pass = null;
             FTP_controller.INIT();
             return FTP_controller.ftp;
-        }
-
-        // pyftpdlib refuses SIZE in ASCII mode, and Mono's FtpWebRequest opens each request on a new
-        // connection with no TYPE I before SIZE; this peer answers one session as other servers do.
-        static int SizePeer(string size)
-        {
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            new Thread(() =>
-            {
-                using (TcpClient c = l.AcceptTcpClient())
-                {
-                    var r = new StreamReader(c.GetStream());
-                    var w = new StreamWriter(c.GetStream()) { AutoFlush = true, NewLine = "\r\n" };
-                    w.WriteLine("220 ok");
-                    for (string cmd; (cmd = r.ReadLine()?.Split(' ')[0]) != null && cmd != "QUIT";)
-                        w.WriteLine(cmd == "USER" ? "331 ok" : cmd == "PASS" ? "230 ok" : cmd == "PWD" ? "257 \"/\"" : cmd == "SIZE" ? "213 " + size : "200 ok");
-                    w.WriteLine("221 ok");
-                }
-                l.Stop();
-            }) { IsBackground = true }.Start();
-            return ((IPEndPoint)l.LocalEndpoint).Port;
         }
 
         [Fact]
@@ -145,7 +120,7 @@ namespace Tests
             DateTime mtime = File.GetLastWriteTime(Path.Combine(Dir, "lista/a.txt"));
             DateTime got = DateTime.Parse(ftp.getFileCreatedDateTime("lista/a.txt"));
             Assert.True(Math.Abs((got - mtime).TotalSeconds) < 2, got + " <> " + mtime);
-            Assert.Equal("5000", new FTP("127.0.0.1", SizePeer("5000").ToString(), "u", "p", false, true, true, true).getFileSize("a.txt"));
+            Assert.Equal("3", ftp.getFileSize("lista/a.txt"));
 
             Assert.Equal(new[] { "a.txt", "b.txt" }, ftp.directoryListSimple("lista").OrderBy(x => x));
             string[] details = ftp.directoryListDetailed("lista");

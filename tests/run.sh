@@ -38,12 +38,11 @@ if want sql; then
   for i in $(seq 50); do grep -q "listening" "$WORK/sql.log" && break; sleep 0.2; done
 fi
 
-# FTP: Debian's pyftpdlib with its own user, password and folder
+# FTP: Debian's pyftpdlib (for Debian's python3) with its own user, password and folder
 export FTP_PORT=${FTP_PORT:-2121} FTP_USER=tester FTP_PASS=ftp.pass1 FTP_DIR="$WORK/ftp"
 if want ftp; then
   mkdir -p "$FTP_DIR"
-  python3 -m pyftpdlib -i 127.0.0.1 -p "$FTP_PORT" -w -d "$FTP_DIR" -u "$FTP_USER" -P "$FTP_PASS" \
-    > "$WORK/ftp.log" 2>&1 & PIDS+=($!)
+  /usr/bin/python3 tests/ftpd.py "$FTP_PORT" "$FTP_USER" "$FTP_PASS" "$FTP_DIR" > "$WORK/ftp.log" 2>&1 & PIDS+=($!)
 fi
 
 # Serial: a virtual cable, /dev/ttyUSB0 <-> $SERIAL_PEER
