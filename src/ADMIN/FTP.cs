@@ -251,7 +251,8 @@ namespace ADMIN
 					}
 
                     // On success the open response is not disconnected here and the MemoryStream
-                    // is returned positioned at its end; callers must rewind it before reading.
+                    // is returned rewound to its start.
+                    result.Position = 0;
                     if (successed)
 					    return result;
 				}
@@ -684,7 +685,7 @@ namespace ADMIN
 					{
 						// On a read error datetime stays null and null is returned, while a failed
 						// request returns an empty string.
-						datetime = sr.ReadToEnd();
+						datetime = ftpResponse.LastModified.ToString();
 					}
 					catch (Exception ex)
 					{
@@ -720,12 +721,12 @@ namespace ADMIN
 					ftpResponse = (FtpWebResponse)ftpRequest.GetResponse();
 					ftpStream = ftpResponse.GetResponseStream();
 					StreamReader sr = new StreamReader(ftpStream);
-					String fileSize = null;
+					String fileSize = ftpResponse.ContentLength.ToString();
 
 					try
 					{
-						// Peek returns -1 at end of stream, so an empty reply leaves fileSize
-						// null.
+						// The size comes in the SIZE reply (ContentLength); the data stream is
+						// empty, so this loop reads nothing.
 						while (sr.Peek() != -1)
 						{
 							fileSize = sr.ReadToEnd();
@@ -769,9 +770,8 @@ namespace ADMIN
 					{
 						while (sr.Peek() != -1)
 						{
-							// Lines are joined with "|" and split again, so the result always ends
-							// with an empty entry, e.g. "a" and "b" give {"a","b",""}. No lines
-							// leaves Names null, Split throws, and the fallback {""} is returned.
+							// Lines are joined with "|" and split again without empty entries. No
+							// lines leaves Names null, Split throws, and the fallback {""} is returned.
 							Names = Names + sr.ReadLine() + "|";
 						}
 					}
@@ -784,7 +784,7 @@ namespace ADMIN
 					this.doDisconnect();
 					try
 					{
-						string[] fileNames = Names.Split("|".ToCharArray());
+						string[] fileNames = Names.Split("|".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
 						return fileNames;
 					}
 					catch (Exception) { }
@@ -831,7 +831,7 @@ namespace ADMIN
 					this.doDisconnect();
 					try
 					{
-						string[] fileNames = Names.Split("|".ToCharArray());
+						string[] fileNames = Names.Split("|".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
 						return fileNames;
 					}
 					catch (Exception ex)
