@@ -253,7 +253,7 @@ namespace ADMIN
                     Config.CloneSectionToMachineNameFromOtherMachineOrSection("FORMS");
                     Config.CloneSectionToMachineNameFromOtherMachineOrSection("PRINTER");
                     Config.CloneSectionToMachineNameFromOtherMachineOrSection("DB_CONFIG_Default");
-                    Config.CloneSectionToMachineNameFromOtherMachineOrSection("PortCfgSection");
+                    Config.CloneSectionToMachineNameFromOtherMachineOrSection(SERIAL_PORT.SerialPortCFG.PortCfgSection);
                     Config.CloneSectionToMachineNameFromOtherMachineOrSection("USERS");
                     Config.CloneSectionToMachineNameFromOtherMachineOrSection("FTP");
                     if (SMTP.differentConfigsOnDiferentComps == true)
