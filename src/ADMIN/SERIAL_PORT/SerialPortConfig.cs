@@ -536,6 +536,7 @@ namespace ADMIN.SERIAL_PORT
 
         private void checkBoxHEX_CheckedChanged(object sender, EventArgs e)
         {
+            HexMode = checkBoxHEX.Checked;
         }
 
         protected override void Dispose(bool disposing)
