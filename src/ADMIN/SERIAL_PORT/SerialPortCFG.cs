@@ -136,7 +136,7 @@ namespace ADMIN.SERIAL_PORT
 
             // The line ending is stored in printable form and converted back here, so a default of
             // CR+LF round-trips through the file.
-            Terminal_koniecLinii = PROCKI.StringToNonPrintingChars(Config.ReadValue(newSection, "TERMINAL_KONIEC_LINII", CR + LF));
+            Terminal_koniecLinii = PROCKI.StringToNonPrintingChars(Config.ReadValue(newSection, "TERMINAL_KONIEC_LINII", Config.ini?.isKeyExists(newSection, "TERMINAL_KONIEC_LINII") == true ? "" : CR + LF));
         }
         public static bool InitCom(SerialPort comm, string _Port, int _baud, Parity _parity, int _dataBits, StopBits _stopBits)
         {
