@@ -119,9 +119,8 @@ namespace REGISTER
             if (!string.IsNullOrEmpty(serial)) return serial;
 
 
-            // Falls back to the volume serial, passing the original argument; a value that already
-            // holds a colon becomes "E::" there and yields "".
-            return getVolumeSerial(driveLetter);
+            // Falls back to the volume serial of the bare letter.
+            return getVolumeSerial(drive.TrimEnd(':'));
         }
 
         /// <summary>
