@@ -9,7 +9,7 @@ WORK=$(mktemp -d /tmp/admin-tests.XXXXXX)
 PIDS=()
 cleanup() {
   for p in "${PIDS[@]}"; do kill "$p" 2>/dev/null; done
-  want serial && bash stubs/serial/cable.sh stop >/dev/null 2>&1
+  want serial && bash "$ROOT/stubs/serial/cable.sh" stop >/dev/null 2>&1
   wait 2>/dev/null
 }
 trap cleanup EXIT
