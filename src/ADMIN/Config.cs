@@ -105,9 +105,7 @@ namespace ADMIN
             {
                 FontConverter converter = new FontConverter();
                 Font f = converter.ConvertFromString(PROCKI.ConvDotToDecimalSep(ReadValue(Section, Key))) as Font;
-                // The size is truncated to a whole number, so a stored 9.75pt font comes back as
-                // 9pt.
-                return new Font(f.FontFamily, (int)f.Size, f.Style);
+                return new Font(f.FontFamily, f.Size, f.Style);
             }
             catch { }
             return valueIfNull;
