@@ -549,7 +549,7 @@ namespace ADMIN
 					EndLine=i;
 				}
 				SectionLine++;
-				if (SectionLine < EndLine)
+				if (SectionLine <= EndLine)
 				{
 					Append(addKlamerki(newSection));
 					for (int i = SectionLine; i <= EndLine; i++)
@@ -579,7 +579,7 @@ namespace ADMIN
 					EndLine=i;
 				}
 				SectionLine++;
-				if (SectionLine < EndLine)
+				if (SectionLine <= EndLine)
 				{
 					Append(addKlamerki(newSection));
 					for (int i = SectionLine; i <= EndLine; i++)
