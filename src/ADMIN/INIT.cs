@@ -247,6 +247,7 @@ namespace ADMIN
             if (USEConfig == true)
             {
                 Config.Load_config(false, IsConfigEncrypted, AllowConfigNotEncrypted);
+                useMultiUserConfig = Config.ReadBoolValue("PROGRAM_INIT", "useMultiUserConfig", useMultiUserConfig);
 
                 if (useMultiUserConfig == true)
                 {
@@ -406,6 +407,7 @@ namespace ADMIN
 
         public static void LOAD_INIT_CONFIG()
         {
+            useMultiUserConfig = Config.ReadBoolValue("PROGRAM_INIT", "useMultiUserConfig", useMultiUserConfig);
             string sec = Config.machine(section);
             USELogs = Config.ReadBoolValue(sec, "INIT_USELogs", USELogs);
             ClearOldLogs = Config.ReadBoolValue(sec, "INIT_ClearOldLogs", ClearOldLogs);
@@ -417,7 +419,6 @@ namespace ADMIN
             RunMinimizedToTray = Config.ReadBoolValue(sec, "INIT_RunMinimizedToTray", RunMinimizedToTray);
             WaitAfterRun = Config.ReadIntValue(sec, "INIT_WaitAfterRun", WaitAfterRun);
             AllowSaveFormSize = Config.ReadBoolValue(sec, "INIT_AllowSaveFormSize", AllowSaveFormSize);
-            useMultiUserConfig = Config.ReadBoolValue("PROGRAM_INIT", "useMultiUserConfig", useMultiUserConfig);
             _ProgramFolder = Config.ReadValue(sec, "INIT_ProgramFolder", _ProgramFolder);
             _TempFolder = Config.ReadValue(sec, "INIT_TempFolder", _TempFolder);
 
