@@ -407,10 +407,13 @@ namespace ADMIN
 
         public static void LOAD_INIT_CONFIG()
         {
+            Config.UseConfig = USEConfig;
             useMultiUserConfig = Config.ReadBoolValue("PROGRAM_INIT", "useMultiUserConfig", useMultiUserConfig);
             string sec = Config.machine(section);
             USELogs = Config.ReadBoolValue(sec, "INIT_USELogs", USELogs);
             ClearOldLogs = Config.ReadBoolValue(sec, "INIT_ClearOldLogs", ClearOldLogs);
+            Log.UseLogs = USELogs;
+            if (ClearOldLogs) Log.deleteOldLogs();
             UseDB = Config.ReadBoolValue(sec, "INIT_UseDB", UseDB);
             DBCheckAuthority = Config.ReadBoolValue(sec, "INIT_DBCheckAuthority", DBCheckAuthority);
             AllowRememberMe = Config.ReadBoolValue(sec, "INIT_AllowRememberMe", AllowRememberMe);
