@@ -61,6 +61,7 @@ namespace ADMIN.LANG
                     if (ini != null) { ini.Dispose(); }
                     ini = new INI_FILES(file, IsEncrypted, AllowToNotEncrypted);
                     currentFileName = file;
+                    isBuildInLanguage = false;
                     langConvertType = defaultLang;
                 }
                 else
