@@ -373,15 +373,11 @@ namespace ADMIN.LANG
                     {
                         ComboBox cc = (ComboBox)c;
 
-                        // The fallback is the current text, so a missing key reapplies that text
-                        // as one item instead of clearing the list.
-                        string _items = ReadValue(sect, c.Name, c.Text);
+                        string _items = ReadValue(sect, c.Name, "");
 
                         if ((c.Tag == null || (c.Tag.ToString().ToUpper() != "IGNORE")) && !string.IsNullOrWhiteSpace(_items))
                         {
-                            string[] val = _items.Split(';');
-                            // A trailing ';' leaves an empty last element, which is added as an
-                            // empty item.
+                            string[] val = _items.TrimEnd(';').Split(';');
                             if (val.Length > 0 && (val.Length != 1 || !string.IsNullOrEmpty(val[0])))
                                 for (int i = 0; i < val.Length; i++)
                                 {
