@@ -69,10 +69,10 @@ namespace ADMIN.REGISTER
                 buttonAccept.Enabled = true;
             }
 
+            label1.Text = label1.Text.Replace("[XX]", pName);
             if (String.IsNullOrEmpty(licenseText))
             {
                 orgString = richTextBox1.Text.Replace("[XX]", pName);
-                label1.Text = label1.Text.Replace("[XX]", pName);
             }
             else
                 richTextBox1.Text = licenseText;
