@@ -445,7 +445,6 @@ public  static void LogOut()
             try
             {
 
-                isLoggedIn = false;
 
                 string querySQLString = @"SELECT 
 [userID], 
@@ -502,7 +501,7 @@ WHERE (userID= @p1)";
 
 
             }
-            catch (Exception ex) { output = false; isLoggedIn = false; Log.AddException(ex); }
+            catch (Exception ex) { output = false; Log.AddException(ex); }
 
 
             if (db != null)
