@@ -189,7 +189,7 @@ GO
             bool output = false;
 
 
-            if (uAccessLevel < 0 || uAccessLevel > GroupController.Length)
+            if (uAccessLevel < 0 || uAccessLevel >= GroupController.Length)
                 uAccessLevel = 666;
 
 
