@@ -115,7 +115,6 @@ namespace ADMIN.D_BASE
         {
             Boolean isFalse = false;
             if (String.IsNullOrEmpty(serwer)) { isFalse = true; addLog("Brak nazwy serwera - Należy podać nazwę serwera"); }
-            if (String.IsNullOrEmpty(dbase)) { isFalse = true; addLog("Brak nazwy bazy danych - Należy podać bazę danych"); }
             if (!winAuth)
             {                
                 if (String.IsNullOrEmpty(username)) { isFalse = true; addLog("Brak nazwy użytkownika - Należy podać nazwę użytkownika"); }
