@@ -103,7 +103,7 @@ GO
 
 ";
             string ccSStr = ConnectionString.ConnString();
-            DB_PROCKI db = new DB_PROCKI(s.Replace("#USERS#", USERS_TABLE).Replace("#DB#", ConnectionString.defaultDBName).Replace("GO\r\n", ""), ccSStr);
+            DB_PROCKI db = new DB_PROCKI(s.Replace("#USERS#", USERS_TABLE).Replace("#DB#", ConnectionString.defaultDBName).Replace("\nGO", "\n"), ccSStr);
 
             object ob = db.DB_ExecuteNonQuery();
 
@@ -189,7 +189,7 @@ GO
             bool output = false;
 
 
-            if (uAccessLevel < 0 || uAccessLevel > GroupController.Length)
+            if (uAccessLevel < 0 || uAccessLevel >= GroupController.Length)
                 uAccessLevel = 666;
 
 
@@ -445,7 +445,6 @@ public  static void LogOut()
             try
             {
 
-                isLoggedIn = false;
 
                 string querySQLString = @"SELECT 
 [userID], 
@@ -502,7 +501,7 @@ WHERE (userID= @p1)";
 
 
             }
-            catch (Exception ex) { output = false; isLoggedIn = false; Log.AddException(ex); }
+            catch (Exception ex) { output = false; Log.AddException(ex); }
 
 
             if (db != null)
