@@ -53,8 +53,8 @@ if want serial; then
   export LD_PRELOAD=$ROOT/stubs/serial/bin/ptyshim.so
 fi
 
-# Printer: CUPS with cups-pdf as the default printer
-want printer && bash tests/printer.sh > "$WORK/cups.log" 2>&1
+# Printer: CUPS with cups-pdf as the default printer; PDF_DIR is where its PDFs appear
+want printer && export PDF_DIR=$(bash tests/printer.sh 2> "$WORK/cups.log" | tail -1)
 sleep 1
 
 cd tests/bin
