@@ -311,6 +311,7 @@ namespace ADMIN.PRINT
                             g.DrawLine(vPen, new Point(columnPosition, rowPosition), new Point(columnPosition, rowPosition + lineH));
                         }
                         g.DrawString(System.Convert.ToString(i + 1), _font, Brushes.Black, (float)columnPosition + bo, (float)(rowPosition + lOfs));
+                        columnPosition += firstColumn;
                     }
 
                     for (int j = 0; j < dr.Cells.Count; j++)

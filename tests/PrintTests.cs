@@ -1,0 +1,84 @@
+using System;
+using System.Diagnostics;
+using System.Drawing;
+using System.Drawing.Printing;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+using ADMIN;
+using ADMIN.PRINT;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Printing a grid to CUPS' PDF printer (tests/printer.sh); each PDF is read back with pdftotext.
+    /// </summary>
+    public class PrintTests
+    {
+        static DataGridView Grid(int rows)
+        {
+            var g = new DataGridView { AllowUserToAddRows = false };
+            g.Columns.Add("Nazwa", "Nazwa");
+            g.Columns.Add("Ilosc", "Ilość");
+            for (int i = 1; i <= rows; i++) g.Rows.Add("Pozycja " + i, i * 10);
+            return g;
+        }
+
+        static string Run(string exe, string args)
+        {
+            var p = Process.Start(new ProcessStartInfo(exe, args) { UseShellExecute = false, RedirectStandardOutput = true });
+            string o = p.StandardOutput.ReadToEnd();
+            p.WaitForExit();
+            return o;
+        }
+
+        /// <summary>Runs print and gives the PDF of the last job it sent, once CUPS has no job left.</summary>
+        static string Pdf(Action print)
+        {
+            string dir = Setup.Env("PDF_DIR", Environment.GetEnvironmentVariable("HOME") + "/PDF");
+            Directory.CreateDirectory(dir);
+            string[] before = Directory.GetFiles(dir, "*.pdf"), made = null;
+            print();
+            Assert.True(Setup.WaitFor(() => (made = Directory.GetFiles(dir, "*.pdf").Except(before).ToArray()).Length > 0
+                && Run("lpstat", "-o PDF").Trim() == "", 60), "no PDF in " + dir);
+            return made.OrderBy(f => int.Parse(Regex.Match(f, @"job_(\d+)").Groups[1].Value)).Last();
+        }
+
+        /// <summary>
+        /// Checks the title, the header, more than one page and the rows: numbered, in order, each
+        /// once, from row 1 to the last. Rows at a page's foot may be missing: libgdiplus places
+        /// printed text at 100/72 of its position (lines it places right), past the paper's edge.
+        /// Gives the words with their left edges.
+        /// </summary>
+        static Tuple<double, string>[] AssertPrinted(string pdf, string title, int rows)
+        {
+            string box = Run("pdftotext", "-bbox \"" + pdf + "\" -");
+            var words = Regex.Matches(box, "<word xMin=\"([0-9.]+)\"[^>]*>([^<]*)<").Cast<Match>()
+                .Select(m => Tuple.Create(double.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), m.Groups[2].Value)).ToArray();
+            string text = string.Join(" ", words.Select(w => w.Item2));
+            Assert.Contains(title, text);
+            Assert.Contains("Lp Nazwa Ilość", text);
+            Assert.True(Regex.Matches(box, "<page ").Count > 1, "one page only");
+            var cells = Regex.Matches(text, @"Pozycja (\d+)").Cast<Match>().Select(m => int.Parse(m.Groups[1].Value)).ToList();
+            Assert.Equal(new[] { 1, rows }, new[] { cells.First(), cells.Last() });
+            Assert.Equal(cells.OrderBy(i => i).Distinct(), cells);
+            double lp = words.First(w => w.Item2 == "Lp").Item1;
+            Assert.Equal(cells, words.Where(w => Math.Abs(w.Item1 - lp) < 1 && w.Item2 != "Lp").Select(w => int.Parse(w.Item2)).OrderBy(i => i));
+            return words;
+        }
+
+        [Fact]
+        public void Print_without_preview_prints_the_rows_numbered_on_several_pages()
+        {
+            Setup.Start();
+            DataGridView grid = Grid(120);
+            string pdf = Pdf(() => printer.print(false, false, "Tabela testowa", ref grid, new Font("Arial", 9)));
+            var words = AssertPrinted(pdf, "Tabela testowa", 120);
+            // the first cell under its header, not over the row number
+            Assert.Equal(words.First(w => w.Item2 == "Nazwa").Item1, words.First(w => w.Item2 == "Pozycja").Item1, 0);
+        }
+    }
+}
