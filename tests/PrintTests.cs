@@ -80,5 +80,27 @@ namespace Tests
             // the first cell under its header, not over the row number
             Assert.Equal(words.First(w => w.Item2 == "Nazwa").Item1, words.First(w => w.Item2 == "Pozycja").Item1, 0);
         }
+
+        [Fact]
+        public void Print_with_preview_shows_it_and_printing_from_it_gives_all_pages()
+        {
+            Setup.Start();
+            DataGridView grid = Grid(120);
+            string pdf = Pdf(() => Setup.Answer<PrintPreviewDialog, bool>(
+                () => Setup.Answer<Form, bool>(() =>
+                {
+                    printer.print(true, false, "Podglad", ref grid, new Font("Arial", 9));
+                    return true;
+                }, dialog => ((Button)dialog.AcceptButton).PerformClick()),
+                preview =>
+                {
+                    // (on Mono the print dialog's OK leaves the document printing for real, so drawing
+                    // the preview sends a job too; Pdf takes the last one)
+                    preview.Refresh();          // the preview draws its pages
+                    preview.Document.Print();   // what its print button does on .NET (Mono's button only logs)
+                    preview.Close();
+                }));
+            AssertPrinted(pdf, "Podglad", 120);
+        }
     }
 }

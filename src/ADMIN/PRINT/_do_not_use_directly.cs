@@ -59,6 +59,7 @@ namespace ADMIN.PRINT
             printPreviewDialog1.Document = printDocument1;
 
             printDocument1.PrintPage += new PrintPageEventHandler(printDocument1_PrintPage);
+            printDocument1.BeginPrint += (s, e) => { curr_page = printer.start_page; curr_row = 0; pages = 1; };   // każdy wydruk (także z podglądu) od pierwszej strony
 
             printPreviewDialog1.Width = 1200;
             printPreviewDialog1.Height = 800;
