@@ -102,5 +102,32 @@ namespace Tests
                 }));
             AssertPrinted(pdf, "Podglad", 120);
         }
+
+        [Fact]
+        public void Printer_settings_of_this_machine_are_applied_to_a_document()
+        {
+            Setup.Start();
+            string m = Config.machine(printer.Section);
+            printer.drukarka_nazwa = "Inna";    // a printer this machine lacks, not to be used
+            Config.WriteValue(m, "PageName", "A5");
+            Config.WriteValue(m, "marginesy", 50);
+            Config.WriteValue(m, "Landscape", true);
+            try
+            {
+                var doc = new PrintDocument();
+                printer.drukarka_default = true;    // the system's default printer
+                printer.configurePrinter(doc);
+                Assert.Equal(printer.GetDefaultPrinterName(), doc.PrinterSettings.PrinterName);
+                Assert.Equal("A5", doc.DefaultPageSettings.PaperSize.PaperName);
+                Assert.Equal(new Margins(50, 50, 50, 50), doc.DefaultPageSettings.Margins);
+                Assert.True(doc.DefaultPageSettings.Landscape);
+            }
+            finally
+            {
+                printer.drukarka_default = true;
+                printer.drukarka_nazwa = "";
+                foreach (string k in new[] { "PageName", "marginesy", "Landscape" }) Config.RemoveValue(m, k);
+            }
+        }
     }
 }

@@ -113,9 +113,8 @@ namespace ADMIN.PRINT
             poziom = Config.ReadBoolValue(m, "poziom", poziom);
 
 
-            // PrinterName here comes straight from the stored key, even when UseDefaultPrinter is
-            // true; setDefaultPrinter is read but never consulted before this assignment.
-            printDocument1.PrinterSettings.PrinterName = PrinterName;
+            // With UseDefaultPrinter the system default printer is used, otherwise the stored name.
+            printDocument1.PrinterSettings.PrinterName = setDefaultPrinter ? GetDefaultPrinterName() : PrinterName;
 
             // The loop does not stop on a match, so if several sizes share PageName the last one
             // wins. If none match, the document keeps its current paper size.
