@@ -129,5 +129,27 @@ namespace Tests
                 foreach (string k in new[] { "PageName", "marginesy", "Landscape" }) Config.RemoveValue(m, k);
             }
         }
+
+        [Fact]
+        public void Print_after_Dispose_shows_the_preview_again()
+        {
+            Setup.Start();
+            DataGridView grid = Grid(3);
+            printer.Initialize();
+            printer.Dispose();
+            // a failed print shows an error box: close it, so that the test fails instead of waiting
+            var t = new System.Windows.Forms.Timer { Interval = 500 };
+            t.Tick += (s, e) => { foreach (var f in Application.OpenForms.OfType<FastQuestion>().ToList()) f.Close(); };
+            t.Start();
+            try
+            {
+                Setup.Answer<PrintPreviewDialog, bool>(() => Setup.Answer<Form, bool>(() =>
+                {
+                    printer.print(true, false, "Po zwolnieniu", ref grid, new Font("Arial", 9));
+                    return true;
+                }, dialog => ((Button)dialog.AcceptButton).PerformClick()), preview => preview.Close());
+            }
+            finally { t.Dispose(); }
+        }
     }
 }

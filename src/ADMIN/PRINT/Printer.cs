@@ -160,12 +160,10 @@ namespace ADMIN.PRINT
         /// </summary>
         public static void Dispose()
         {
-            // Dispose leaves _init true, so a later Initialize will not create a new instance
-            // after the old one is disposed.
+            // After Dispose _init is false, so the next Initialize creates a new instance.
             if (_init)
                 _printer.Dispose();
-            else
-                _init = false;
+            _init = false;
         }
 
         public static int start_page = 1;                   // od której strony zacząć drukować
