@@ -61,8 +61,9 @@ namespace Start
             t.Columns.Add("Ilość", typeof(int));
             t.Columns.Add("Data", typeof(DateTime));
             for (int i = 1; i <= 60; i++) t.Rows.Add("Pozycja " + i, i * 10, DateTime.Today.AddDays(i));
-            DataGridView grid = new DataGridView { DataSource = t, Visible = false };
+            DataGridView grid = new DataGridView { Visible = false, AllowUserToAddRows = false };
             owner.Controls.Add(grid);
+            grid.DataSource = t;    // po dodaniu do okna: Mono nie wiąże ukrytej tabeli ustawionej wcześniej
             grid.CreateControl();
             printer.print(true, false, "Tabela przykładowa", ref grid, new Font("Arial", 9));
             owner.Controls.Remove(grid);
