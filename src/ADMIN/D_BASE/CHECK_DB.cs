@@ -7,10 +7,18 @@ namespace ADMIN
     {
         public static bool IS_SERVER_EXISTS()
         {
+            return answers(serverConnString());
+        }
+
+        /// <summary>
+        /// Połączenie z samym serwerem (bez bazy) według zapisanych parametrów.
+        /// </summary>
+        internal static string serverConnString()
+        {
             string server, database, user, password, addWin, addSql;
             bool winAuth;
             ConnectionString.GetConnectionStringElements(out server, out winAuth, out database, out user, out password, out addWin, out addSql);
-            return answers(ConnectionString.GenerateConnString(server, winAuth, "", user, password, addWin, addSql));
+            return ConnectionString.GenerateConnString(server, winAuth, "", user, password, addWin, addSql);
         }
 
         public static bool IS_DATABASE_EXISTS()

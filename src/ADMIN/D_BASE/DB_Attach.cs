@@ -44,8 +44,8 @@ namespace ADMIN.D_BASE
                 return false;
             }
             if (string.IsNullOrEmpty(textBoxLDF.Text))
-                return execute("Podłączanie bazy danych " + textBoxName.Text, "EXEC sp_attach_db @dbname = @p1, @filename1 = @p2", serverConnString(), textBoxName.Text, textBoxMDF.Text);
-            return execute("Podłączanie bazy danych " + textBoxName.Text, "EXEC sp_attach_db @dbname = @p1, @filename1 = @p2, @filename2 = @p3", serverConnString(), textBoxName.Text, textBoxMDF.Text, textBoxLDF.Text);
+                return execute("Podłączanie bazy danych " + textBoxName.Text, "EXEC sp_attach_db @dbname = @p1, @filename1 = @p2", CHECK_DB.serverConnString(), textBoxName.Text, textBoxMDF.Text);
+            return execute("Podłączanie bazy danych " + textBoxName.Text, "EXEC sp_attach_db @dbname = @p1, @filename1 = @p2, @filename2 = @p3", CHECK_DB.serverConnString(), textBoxName.Text, textBoxMDF.Text, textBoxLDF.Text);
         }
     }
 }

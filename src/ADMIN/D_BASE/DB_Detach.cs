@@ -23,7 +23,7 @@ namespace ADMIN.D_BASE
         {
             successText = "Odłączono bazę danych " + textBoxName.Text;
             if (string.IsNullOrEmpty(textBoxName.Text)) { addLog("Należy podać nazwę bazy danych"); return false; }
-            return execute("Odłączanie bazy danych " + textBoxName.Text, "EXEC sp_detach_db @dbname = @p1", serverConnString(), textBoxName.Text);
+            return execute("Odłączanie bazy danych " + textBoxName.Text, "EXEC sp_detach_db @dbname = @p1", CHECK_DB.serverConnString(), textBoxName.Text);
         }
     }
 }

@@ -15,7 +15,7 @@ namespace ADMIN.D_BASE
             bool winAuth;
             ConnectionString.GetConnectionStringElements(out server, out winAuth, out database, out user, out password, out addWin, out addSql);
 
-            if (!execute("Tworzenie bazy danych " + database, "CREATE DATABASE [" + database.Replace("]", "]]") + "]", serverConnString()))
+            if (!execute("Tworzenie bazy danych " + database, "CREATE DATABASE [" + database.Replace("]", "]]") + "]", CHECK_DB.serverConnString()))
                 return false;
 
             addLog("Tworzenie tabeli użytkowników " + UserController.USERS_TABLE + " ...");

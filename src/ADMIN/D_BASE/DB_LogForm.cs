@@ -56,17 +56,6 @@ namespace ADMIN.D_BASE
             }
         }
 
-        /// <summary>
-        /// Połączenie z samym serwerem (bez bazy) według zapisanych parametrów.
-        /// </summary>
-        protected static string serverConnString()
-        {
-            string server, database, user, password, addWin, addSql;
-            bool winAuth;
-            ConnectionString.GetConnectionStringElements(out server, out winAuth, out database, out user, out password, out addWin, out addSql);
-            return ConnectionString.GenerateConnString(server, winAuth, "", user, password, addWin, addSql);
-        }
-
         protected void runAll()
         {
             myButtonOK.Enabled = false;

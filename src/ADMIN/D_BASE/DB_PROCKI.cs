@@ -27,22 +27,23 @@ namespace ADMIN
             command.Parameters.AddWithValue("@" + name, value ?? DBNull.Value);
         }
 
-        private bool open()
+        /// <summary>
+        /// Otwiera połączenie i wykonuje polecenie; przy błędzie zapisuje lastError i daje null.
+        /// </summary>
+        private object run(Func<object> execute)
         {
+            lastError = "";
             try
             {
-                lastError = "";
                 if (connection.State != System.Data.ConnectionState.Open) connection.Open();
-                return true;
+                return execute();
             }
-            catch (Exception ex) { error(ex); }
-            return false;
-        }
-
-        private void error(Exception ex)
-        {
-            lastError = ex.Message;
-            Log.Add("DB_PROCKI: " + ex.Message + " [" + command.CommandText + "]");
+            catch (Exception ex)
+            {
+                lastError = ex.Message;
+                Log.Add("DB_PROCKI: " + ex.Message + " [" + command.CommandText + "]");
+            }
+            return null;
         }
 
         /// <summary>
@@ -50,36 +51,18 @@ namespace ADMIN
         /// </summary>
         public bool DB_READ()
         {
-            if (!open()) return false;
-            try
-            {
-                myReader = command.ExecuteReader();
-                return myReader.HasRows;
-            }
-            catch (Exception ex) { error(ex); }
-            return false;
+            myReader = (SqlDataReader)run(command.ExecuteReader);
+            return myReader != null && myReader.HasRows;
         }
 
         public object DB_ExecuteNonQuery()
         {
-            if (!open()) return null;
-            try
-            {
-                return command.ExecuteNonQuery();
-            }
-            catch (Exception ex) { error(ex); }
-            return null;
+            return run(() => command.ExecuteNonQuery());
         }
 
         public object DB_ExecuteScalar()
         {
-            if (!open()) return null;
-            try
-            {
-                return command.ExecuteScalar();
-            }
-            catch (Exception ex) { error(ex); }
-            return null;
+            return run(command.ExecuteScalar);
         }
 
         public void Dispose()
