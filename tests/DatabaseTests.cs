@@ -17,12 +17,11 @@ namespace Tests
         public static readonly string User = Setup.Env("SQL_USER", "sa"), Pass = Setup.Env("SQL_PASSWORD", "x");
 
         /// <summary>
-        /// Saves the connection as the connection dialog does; the database is also the program's
-        /// default one (Create_USERS_Table works in that one).
+        /// Saves the connection as the connection dialog does, to a database other than the
+        /// program's default one.
         /// </summary>
         public static void Use(string db, string pass = null)
         {
-            ConnectionString.defaultDBName = db;
             ConnectionString.SetConnString(".\\SQLEXPRESS", false, db, User, pass ?? Pass, "Integrated Security=true;Connect Timeout=10;", "Connect Timeout=10;");
         }
 
@@ -71,7 +70,7 @@ namespace Tests
     }
 
     /// <summary>
-    /// Puts the connection settings, the default database and the user back after each test.
+    /// Puts the connection settings and the user back after each test.
     /// </summary>
     public abstract class DbTest : IDisposable
     {
@@ -83,14 +82,13 @@ namespace Tests
             string s, d, u, p, w, q;
             bool win;
             ConnectionString.GetConnectionStringElements(out s, out win, out d, out u, out p, out w, out q);
-            keep = new object[] { s, win, d, u, p, w, q, ConnectionString.defaultDBName };
+            keep = new object[] { s, win, d, u, p, w, q };
             UserController.LogOut();
         }
 
         public void Dispose()
         {
             ConnectionString.SetConnString((string)keep[0], (bool)keep[1], (string)keep[2], (string)keep[3], (string)keep[4], (string)keep[5], (string)keep[6]);
-            ConnectionString.defaultDBName = (string)keep[7];
             UserController.LogOut();
         }
     }

@@ -103,7 +103,7 @@ GO
 
 ";
             string ccSStr = ConnectionString.ConnString();
-            DB_PROCKI db = new DB_PROCKI(s.Replace("#USERS#", USERS_TABLE).Replace("#DB#", ConnectionString.defaultDBName).Replace("\nGO", "\n"), ccSStr);
+            DB_PROCKI db = new DB_PROCKI(s.Replace("#USERS#", USERS_TABLE).Replace("#DB#", new System.Data.SqlClient.SqlConnectionStringBuilder(ccSStr).InitialCatalog).Replace("\nGO", "\n"), ccSStr);
 
             object ob = db.DB_ExecuteNonQuery();
 
