@@ -41,7 +41,7 @@ namespace Start
             addButton(panel, "buttonDB", "Konfiguracja bazy danych", () => new DB_Cfg().ShowDialog());
             addButton(panel, "buttonSerial", "Port szeregowy", () => new SerialPortConfig().ShowDialog());
             addButton(panel, "buttonPrint", "Drukuj tabelę", () => printGrid(main));
-            addButton(panel, "buttonLicense", "Umowa licencyjna", () => Licencja.pokazUmoweLicencyjna(Name, "1"));
+            addButton(panel, "buttonLicense", "Umowa licencyjna", () => { if (!Licencja.pokazUmoweLicencyjna(Name, "1")) INIT.Exit(true); });
             main.FormClosed += (s, e) => INIT.Exit(true);
             INIT.CheckTray(main);
             Application.Run(main);

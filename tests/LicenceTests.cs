@@ -56,6 +56,19 @@ namespace Tests
             Assert.Equal("Treść umowy", text);
         }
 
+        [Fact]
+        public void Agreement_withdrawn_from_the_shown_dialog_gives_false_and_is_stored()
+        {
+            Setup.Start();
+            Config.WriteValue(Config.machine("Licencja"), "licenseAcceptedT3", true);
+            Assert.False(Setup.Answer<FastQuestion, bool>(() => Setup.Answer<Licencja, bool>(() => Licencja.pokazUmoweLicencyjna("Prog", "T3"), f =>
+            {
+                Setup.Find<CheckBox>(f, "checkBox1").Checked = false;
+                Setup.Find<Button>(f, "buttonCancel").PerformClick();
+            }), q => Setup.Find<Button>(q, "button1").PerformClick()));
+            Assert.False(Config.ReadBoolValue(Config.machine("Licencja"), "licenseAcceptedT3", true));
+        }
+
         static string xml(string name, string uid, int days)
         {
             return "<licencja><program_nazwa>" + name + "</program_nazwa><program_uid>" + uid + "</program_uid><superKeyTimeOut>"
