@@ -5,6 +5,7 @@ using System.Drawing.Printing;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using ADMIN;
@@ -35,8 +36,8 @@ namespace Tests
             return o;
         }
 
-        /// <summary>Runs print and gives the PDF of the last job it sent, once CUPS has no job left.</summary>
-        static string Pdf(Action print)
+        /// <summary>Runs print and gives the PDFs of the jobs it sent, in order, once CUPS has no job left.</summary>
+        static string[] Pdfs(Action print)
         {
             string dir = Setup.Env("PDF_DIR", Environment.GetEnvironmentVariable("HOME") + "/PDF");
             Directory.CreateDirectory(dir);
@@ -44,7 +45,7 @@ namespace Tests
             print();
             Assert.True(Setup.WaitFor(() => (made = Directory.GetFiles(dir, "*.pdf").Except(before).ToArray()).Length > 0
                 && Run("lpstat", "-o PDF").Trim() == "", 60), "no PDF in " + dir);
-            return made.OrderBy(f => int.Parse(Regex.Match(f, @"job_(\d+)").Groups[1].Value)).Last();
+            return made.OrderBy(f => int.Parse(Regex.Match(f, @"job_(\d+)").Groups[1].Value)).ToArray();
         }
 
         /// <summary>
@@ -75,18 +76,19 @@ namespace Tests
         {
             Setup.Start();
             DataGridView grid = Grid(120);
-            string pdf = Pdf(() => printer.print(false, false, "Tabela testowa", ref grid, new Font("Arial", 9)));
+            string pdf = Pdfs(() => printer.print(false, false, "Tabela testowa", ref grid, new Font("Arial", 9))).Last();
             var words = AssertPrinted(pdf, "Tabela testowa", 120);
             // the first cell under its header, not over the row number
             Assert.Equal(words.First(w => w.Item2 == "Nazwa").Item1, words.First(w => w.Item2 == "Pozycja").Item1, 0);
         }
 
         [Fact]
-        public void Print_with_preview_shows_it_and_printing_from_it_gives_all_pages()
+        public void Print_with_preview_shows_the_pages_and_printing_from_it_gives_all_pages()
         {
             Setup.Start();
             DataGridView grid = Grid(120);
-            string pdf = Pdf(() => Setup.Answer<PrintPreviewDialog, bool>(
+            int pages = 0;
+            string[] pdfs = Pdfs(() => Setup.Answer<PrintPreviewDialog, bool>(
                 () => Setup.Answer<Form, bool>(() =>
                 {
                     printer.print(true, false, "Podglad", ref grid, new Font("Arial", 9));
@@ -94,13 +96,15 @@ namespace Tests
                 }, dialog => ((Button)dialog.AcceptButton).PerformClick()),
                 preview =>
                 {
-                    // (on Mono the print dialog's OK leaves the document printing for real, so drawing
-                    // the preview sends a job too; Pdf takes the last one)
-                    preview.Refresh();          // the preview draws its pages
-                    preview.Document.Print();   // what its print button does on .NET (Mono's button only logs)
-                    preview.Close();
+                    // the pages the preview drew (Mono's PrintPreviewControl keeps them in page_infos)
+                    var field = typeof(PrintPreviewControl).GetField("page_infos", BindingFlags.NonPublic | BindingFlags.Instance);
+                    Setup.WaitFor(() => { preview.Refresh(); return field.GetValue(preview.PrintPreviewControl) != null; }, 10);
+                    pages = ((PreviewPageInfo[])field.GetValue(preview.PrintPreviewControl) ?? new PreviewPageInfo[0]).Length;
+                    preview.DialogResult = DialogResult.OK;     // the preview's print button on .NET (Mono's only logs)
                 }));
-            AssertPrinted(pdf, "Podglad", 120);
+            Assert.Equal(3, pages);
+            Assert.Single(pdfs);    // the preview sent no job of its own
+            AssertPrinted(pdfs[0], "Podglad", 120);
         }
 
         [Fact]

@@ -584,7 +584,16 @@ namespace ADMIN.PRINT
             {
                 Log.Add("[DRUKOWANIE] z podglądem");
                 if (printDialog1.ShowDialog() == DialogResult.OK)
-                    if (printPreviewDialog1.ShowDialog() == DialogResult.OK) printDocument1.Print();
+                {
+                    // Mono's print dialog and preview each leave their own controller on the document:
+                    // the preview would print, and the print after it would only preview
+                    printDocument1.PrintController = new StandardPrintController();
+                    if (printPreviewDialog1.ShowDialog() == DialogResult.OK)
+                    {
+                        printDocument1.PrintController = new StandardPrintController();
+                        printDocument1.Print();
+                    }
+                }
             }
             catch (Exception ex)
             {
