@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.IO.Ports;
 using System.Linq;
@@ -127,6 +128,11 @@ namespace Tests
                     C<TextBox>(f, "textBox2").Text = "AT\r\nZ";
                     Click(f, "button1");
                     Assert.Equal("AT\rZ\r", Got(peer, 5));
+                    // typed as a person types (xdotool): Return sends the line with the chosen end, once
+                    System.Drawing.Point at = C<TextBox>(f, "textBox2").PointToScreen(new System.Drawing.Point(20, 10));
+                    Process.Start("xdotool", "mousemove " + at.X + " " + at.Y + " click 1 type AT").WaitForExit();
+                    Process.Start("xdotool", "key Return").WaitForExit();
+                    Assert.Equal("AT\r", Got(peer, 3));
 
                     Click(f, "button5");
                     Assert.True(Setup.WaitFor(() => led.isOFF, 5));

@@ -458,10 +458,10 @@ namespace ADMIN.SERIAL_PORT
                     if (!String.IsNullOrEmpty(textBox2.Text))
                     {
                         // korygowanie znaku końca linii
-                        string text = textBox2.Text.Replace("\r\n", SerialPortCFG.Terminal_koniecLinii);
-                        // Each typed CR+LF becomes the chosen ending, which is then appended if it
-                        // is missing. With CR, "A\r\nB" becomes "A\rB\r". With NONE, "A\r\nB"
-                        // becomes "AB" and nothing is appended.
+                        string text = textBox2.Text.Replace("\r\n", "\n").Replace("\n", SerialPortCFG.Terminal_koniecLinii);
+                        // Each typed line end (CR+LF, or LF as Mono's box types it) becomes the chosen
+                        // ending, which is then appended if it is missing. With CR, "A\r\nB" becomes
+                        // "A\rB\r". With NONE, "A\r\nB" becomes "AB" and nothing is appended.
                         if (!String.IsNullOrEmpty(SerialPortCFG.Terminal_koniecLinii))
                             if (!text.EndsWith(SerialPortCFG.Terminal_koniecLinii))
                                 text += SerialPortCFG.Terminal_koniecLinii;
@@ -496,8 +496,8 @@ namespace ADMIN.SERIAL_PORT
 
         /// <summary>
         /// KeyUp fires after the multiline box has already inserted the Return. The text then ends
-        /// with "\r\n", which the send step turns into the chosen line end. For example, "AT" plus
-        /// Return with CR sends "AT\r".
+        /// with "\r\n" ("\n" on Mono), which the send step turns into the chosen line end. For
+        /// example, "AT" plus Return with CR sends "AT\r".
         /// </summary>
         private void textBox2_KeyUp(object sender, KeyEventArgs e)
         {
