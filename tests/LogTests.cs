@@ -41,5 +41,39 @@ namespace Tests
             Assert.Equal(DialogResult.No, r);
             Assert.Contains("Czy zapisać 42?", File.ReadAllText(Log.getLogFileName()));
         }
+
+        static void deep(int n) { if (n == 0) throw new InvalidOperationException("Błąd testowy"); deep(n - 1); }
+
+        [Fact]
+        public void Exception_dialog_shows_its_question_below_the_stack_trace()
+        {
+            Setup.Start();
+            Exception ex = null;
+            try { deep(25); } catch (Exception e) { ex = e; }
+            bool whole = false;
+            Setup.Answer<FastQuestion, bool>(() => { INIT.Application_ThreadException(null, new System.Threading.ThreadExceptionEventArgs(ex)); return true; }, q =>
+            {
+                Label text = q.Controls.Find("labelText", true).OfType<Label>().Single();
+                whole = text.Text.EndsWith("Czy chcesz aby program został zamknięty?")
+                    && text.Height >= text.GetPreferredSize(new System.Drawing.Size(text.Width, 0)).Height
+                    && text.Parent.RectangleToScreen(text.Parent.ClientRectangle).Contains(text.RectangleToScreen(text.ClientRectangle));
+                Setup.Find<Button>(q, "button2").PerformClick();
+            });
+            Assert.True(whole, "the question is cut off");
+            Assert.Contains("Błąd testowy", File.ReadAllText(Log.getLogFileName()));
+
+            // taller than the screen: the window stays on it and the text scrolls
+            int height = 0;
+            bool scrolls = false;
+            Setup.Answer<FastQuestion, DialogResult>(() => ADMIN.MessageBox.ShowQuestion(string.Concat(Enumerable.Repeat("wiersz\r\n", 200))), q =>
+            {
+                Label text = q.Controls.Find("labelText", true).OfType<Label>().Single();
+                height = q.Height;
+                scrolls = text.Parent is ScrollableControl && ((ScrollableControl)text.Parent).AutoScroll && text.Height > text.Parent.ClientSize.Height;
+                Setup.Find<Button>(q, "button2").PerformClick();
+            });
+            Assert.True(scrolls);
+            Assert.InRange(height, 1, Screen.PrimaryScreen.WorkingArea.Height);
+        }
     }
 }

@@ -15,6 +15,7 @@ namespace ADMIN
         public static string[] langTranslteArray = new string[] { "Tak", "Nie", "Anuluj", "Uwaga !!!" };
 
         private PictureBox pictureBox1;
+        private Panel panelText;
         private Label labelText;
         private Button button1;
         private Button button2;
@@ -35,6 +36,9 @@ namespace ADMIN
             InitializeComponent();
             Text = string.IsNullOrEmpty(title) ? langTranslteArray[3] : title;
             labelText.Text = text;
+            // okno rośnie do całego tekstu, najwyżej do obszaru roboczego ekranu; dalej tekst się przewija
+            labelText.Height = Math.Max(labelText.Height, labelText.GetPreferredSize(new Size(labelText.Width, 0)).Height);
+            Height = Math.Min(Height + labelText.Height - panelText.Height, Screen.PrimaryScreen.WorkingArea.Height);
             pictureBox1.Image = getImage(image);
             button1.Text = string.IsNullOrEmpty(b1) ? langTranslteArray[0] : b1;
             button2.Text = string.IsNullOrEmpty(b2) ? langTranslteArray[1] : b2;
@@ -79,6 +83,7 @@ namespace ADMIN
         private void InitializeComponent()
         {
             this.pictureBox1 = new PictureBox();
+            this.panelText = new Panel();
             this.labelText = new Label();
             this.button1 = new Button();
             this.button2 = new Button();
@@ -90,10 +95,16 @@ namespace ADMIN
             this.pictureBox1.Size = new Size(64, 64);
             this.pictureBox1.SizeMode = PictureBoxSizeMode.Zoom;
 
-            this.labelText.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-            this.labelText.Location = new Point(88, 12);
+            this.panelText.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+            this.panelText.AutoScroll = true;
+            this.panelText.Location = new Point(88, 12);
+            this.panelText.Name = "panelText";
+            this.panelText.Size = new Size(380, 130);
+            this.panelText.Controls.Add(this.labelText);
+
+            this.labelText.Location = new Point(0, 0);
             this.labelText.Name = "labelText";
-            this.labelText.Size = new Size(380, 130);
+            this.labelText.Size = new Size(380 - SystemInformation.VerticalScrollBarWidth, 130);
 
             Button[] buttons = { this.button1, this.button2, this.button3 };
             for (int i = 0; i < buttons.Length; i++)
@@ -108,7 +119,7 @@ namespace ADMIN
 
             this.ClientSize = new Size(480, 194);
             this.Controls.Add(this.pictureBox1);
-            this.Controls.Add(this.labelText);
+            this.Controls.Add(this.panelText);
             this.Controls.AddRange(buttons);
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;
