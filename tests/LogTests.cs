@@ -53,7 +53,7 @@ namespace Tests
             bool whole = false;
             Setup.Answer<FastQuestion, bool>(() => { INIT.Application_ThreadException(null, new System.Threading.ThreadExceptionEventArgs(ex)); return true; }, q =>
             {
-                Label text = q.Controls.Find("labelText", true).OfType<Label>().Single();
+                Label text = Setup.Find<Label>(q, "labelText");
                 whole = text.Text.EndsWith("Czy chcesz aby program został zamknięty?")
                     && text.Height >= text.GetPreferredSize(new System.Drawing.Size(text.Width, 0)).Height
                     && text.Parent.RectangleToScreen(text.Parent.ClientRectangle).Contains(text.RectangleToScreen(text.ClientRectangle));
@@ -67,9 +67,9 @@ namespace Tests
             bool scrolls = false;
             Setup.Answer<FastQuestion, DialogResult>(() => ADMIN.MessageBox.ShowQuestion(string.Concat(Enumerable.Repeat("wiersz\r\n", 200))), q =>
             {
-                Label text = q.Controls.Find("labelText", true).OfType<Label>().Single();
+                Label text = Setup.Find<Label>(q, "labelText");
                 height = q.Height;
-                scrolls = text.Parent is ScrollableControl && ((ScrollableControl)text.Parent).AutoScroll && text.Height > text.Parent.ClientSize.Height;
+                scrolls = (text.Parent as ScrollableControl)?.AutoScroll == true && text.Height > text.Parent.ClientSize.Height;
                 Setup.Find<Button>(q, "button2").PerformClick();
             });
             Assert.True(scrolls);
