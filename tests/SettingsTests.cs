@@ -74,6 +74,28 @@ namespace Tests
             Assert.True(w.WriteIni(path));
             Assert.DoesNotContain("klucz", File.ReadAllText(path));
             Assert.Equal("wartość", new INI_FILES(path, true, false).ReadValue("SEKCJA", "klucz"));
+            // an empty table cannot be encrypted: the save fails and the file keeps what it had
+            w.file.Clear();
+            Assert.False(w.WriteIni(path));
+            Assert.Equal("wartość", new INI_FILES(path, true, false).ReadValue("SEKCJA", "klucz"));
+        }
+
+        [Fact]
+        public void Keys_without_a_section_are_rewritten_in_place_and_a_bare_file_name_is_read()
+        {
+            INI_FILES w = new INI_FILES { IsEncrypted = false };
+            w.WriteValue("", "a", 1);
+            w.WriteValue("", "a", 2);
+            w.WriteValue("NEW", "a", 3);
+            Assert.Equal(new object[] { "a=2", "[NEW]", "a=3" }, w.file.ToArray());
+            string keep = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = Path.GetTempPath();
+            try
+            {
+                Assert.True(w.WriteIni("admin_test_bare.ini"));
+                Assert.Equal("3", new INI_FILES("admin_test_bare.ini", false, false).ReadValue("NEW", "a"));
+            }
+            finally { Environment.CurrentDirectory = keep; }
         }
     }
 }

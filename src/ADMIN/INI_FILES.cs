@@ -175,7 +175,7 @@ namespace ADMIN
 
 			try
 			{
-				string path = Path.GetDirectoryName(filename);
+				string path = Path.GetDirectoryName(Path.GetFullPath(filename));
 
 				if (Directory.Exists(path)==false)
 					Directory.CreateDirectory(path);
@@ -235,9 +235,6 @@ namespace ADMIN
 			
 			try
 			{
-				if (File.Exists(filename)==true)	// plik istnieje
-					File.Delete(filename);				// usuwanie pliku
-
 				string tekst;
 
 				string writeData = "";
@@ -256,6 +253,9 @@ namespace ADMIN
 					writeData = EncryptData(writeData, "<CONFIG_ENCRYPTION_PASSWORD>");
 				}
 
+
+				if (File.Exists(filename)==true)	// plik istnieje
+					File.Delete(filename);				// usuwanie pliku
 
 				File.WriteAllText(filename, writeData);
 
@@ -471,7 +471,7 @@ namespace ADMIN
 				if (!string.IsNullOrEmpty(Section))
 					Append(addKlamerki(Section));
 				int line = getLine(SectionLine, Key);
-				if (line>0)
+				if (line > -1 && string.IsNullOrEmpty(Section))
 					file[line]=Key+"="+value;
 				else
 					Append(Key+"="+value);
