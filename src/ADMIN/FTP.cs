@@ -180,9 +180,10 @@ namespace ADMIN
 					byte[] bytes = new byte[bufferSize];
 					
 					//read first
-					int length = ftpStream.Read(bytes, 0, this.bufferSize);
+					int length = 0;
 					try
 					{
+						length = ftpStream.Read(bytes, 0, this.bufferSize);
 						while (length > 0)
 						{
 							//process buffer
@@ -250,11 +251,14 @@ namespace ADMIN
 						successed = false;
 					}
 
-                    // On success the open response is not disconnected here and the MemoryStream
-                    // is returned rewound to its start.
+                    // On success the response is disconnected and the MemoryStream is returned
+                    // rewound to its start.
                     result.Position = 0;
                     if (successed)
+                    {
+                        doDisconnect();
 					    return result;
+                    }
 				}
 				catch (Exception ex)
 				{
@@ -327,9 +331,12 @@ namespace ADMIN
 						successed = false;
 					}
 
-					// As in downloadFileToStream, a successful return skips doDisconnect.
+					// As in downloadFileToStream, the response is disconnected before returning.
 					if (successed)
+					{
+						doDisconnect();
 						return result;
+					}
 				}
 				catch (Exception ex)
 				{

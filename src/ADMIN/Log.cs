@@ -64,9 +64,9 @@ namespace ADMIN
                 // Re-initialises before each message so a long-running session rolls over to the
                 // new day's file.
                 try { Init_log(INIT.exePathB); } catch { }
+                StreamWriter l = null;
                 try
                 {
-                    StreamWriter l;
                     if (!File.Exists(filename))
                     {
                         // A new file starts with a header row; later messages are appended under
@@ -79,7 +79,7 @@ namespace ADMIN
                     l.Close();
                     l.Dispose();
                 }
-                catch { }
+                catch { try { if (l != null) l.Dispose(); } catch { } }
             }
         }
 
