@@ -28,9 +28,9 @@ namespace Tests
             File.Delete(Path.Combine(dir, "controlsGrabber.ini"));
             try
             {
-                Lang.collect(form("LangForm1", "A", "B"), null);
+                Lang.collect(form("LangForm1", "A", 2), null);   // a data item, not only strings
                 string text = File.ReadAllText(Path.Combine(dir, "controlsGrabber.ini"));
-                foreach (string line in new[] { "[LangForm1]", "LangForm1=Okno", "label1=Nazwa", "comboBox1=A;B;" })
+                foreach (string line in new[] { "[LangForm1]", "LangForm1=Okno", "label1=Nazwa", "comboBox1=A;2;" })
                     Assert.Contains(line, text);
             }
             finally { Lang.LOAD(internalLangConvertType.PL); }

@@ -69,6 +69,7 @@ namespace ADMIN.LANG
                     // A missing file leaves the built-in texts in force; the INI object still
                     // exists so harvested texts can be saved to this path.
                     currentFileName = file;
+                    if (ini != null) { ini.Dispose(); }
                     ini = new INI_FILES(file, IsEncrypted, AllowToNotEncrypted);
                     isBuildInLanguage = true;
                     langConvertType = defaultLang;
@@ -159,7 +160,7 @@ namespace ADMIN.LANG
             try
             {
                 string cleanvalue = Value.ToString();
-                // The cleaned value is computed, but the raw Value is what gets written.
+                // Line breaks and tabs are written escaped, so the entry stays on one line.
                 cleanvalue = cleanvalue.Replace("\r", "").Replace("\n", "\\n").Replace("\t", "\\t");
                 try
                 {
@@ -168,11 +169,12 @@ namespace ADMIN.LANG
                     // translations already in the file.
                     if (!BYLO | overvrite)
                     {
-                        ini.WriteValue(Section, Key, Value);
+                        ini.WriteValue(Section, Key, cleanvalue);
                     }
                 }
-                catch
+                catch (Exception ex)
                 {
+                    Log.AddException(ex);
                 }
             }
             catch (Exception ex)
@@ -273,8 +275,8 @@ namespace ADMIN.LANG
                             string val = "";
                             // Combo items are joined with ';' and a trailing ';', e.g. items A and
                             // B are stored as "A;B;".
-                            foreach (string s in cc.Items)
-                                val += s + ";";
+                            foreach (object s in cc.Items)
+                                val += cc.GetItemText(s) + ";";
                             WriteValue(sect, c.Name, cleanValue(val), overwrite);
                         }
                         else if (c is MenuStrip)
