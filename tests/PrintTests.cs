@@ -145,15 +145,35 @@ namespace Tests
             var t = new System.Windows.Forms.Timer { Interval = 500 };
             t.Tick += (s, e) => { foreach (var f in Application.OpenForms.OfType<FastQuestion>().ToList()) f.Close(); };
             t.Start();
+            Font font = new Font("Arial", 9);
             try
             {
                 Setup.Answer<PrintPreviewDialog, bool>(() => Setup.Answer<Form, bool>(() =>
                 {
-                    printer.print(true, false, "Po zwolnieniu", ref grid, new Font("Arial", 9));
+                    printer.print(true, false, "Po zwolnieniu", ref grid, font);
                     return true;
                 }, dialog => ((Button)dialog.AcceptButton).PerformClick()), preview => preview.Close());
             }
             finally { t.Dispose(); }
+            // the caller's font outlives the printer
+            printer.Dispose();
+            using (var bmp = new Bitmap(10, 10))
+            using (var gr = Graphics.FromImage(bmp))
+                Assert.True(gr.MeasureString("Dy", font).Height > 0);
+        }
+
+        [Fact]
+        public void A_grid_drawn_on_the_callers_pages_goes_on_page_after_page()
+        {
+            Setup.Start();
+            printer.Dispose();
+            printer.Initialize();
+            DataGridView grid = Grid(120);
+            var doc = new PrintDocument { PrintController = new PreviewPrintController() };
+            int page = 1;
+            doc.PrintPage += (s, e) => e.HasMorePages = printer._printer.DrawToGraphics(grid, 0, e, new Font("Arial", 9), page, 0) && ++page < 10;
+            doc.Print();
+            Assert.Equal(3, page);
         }
     }
 }

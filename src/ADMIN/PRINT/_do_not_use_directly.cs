@@ -78,7 +78,9 @@ namespace ADMIN.PRINT
             printPreviewDialog1.Dispose();
             printDialog1.Dispose();
             printDocument1.Dispose();
-            if (_font != null) _font.Dispose();
+            // The font belongs to the caller, so it is only let go here, not disposed.
+            _font = null;
+            if (hPen != null) { hPen.Dispose(); vPen.Dispose(); }
         }
 
         private void printDocument1_PrintPage(System.Object sender, PrintPageEventArgs e)
@@ -165,7 +167,7 @@ namespace ADMIN.PRINT
                 default: R = x + lm; break;
             }
 
-            g.DrawString(tekst, myfont, new SolidBrush(C), R, y);
+            using (SolidBrush b = new SolidBrush(C)) g.DrawString(tekst, myfont, b, R, y);
         }
 
         /// <summary>
@@ -175,8 +177,11 @@ namespace ADMIN.PRINT
         /// </summary>
         public bool DrawToGraphics(DataGridView grid, int startOfset, PrintPageEventArgs e, Font f, int cp, int p)
         {
+            if (hPen == null) prepare(grid.GridColor);
+            // The page that follows the last one drawn of the same grid goes on from the row where
+            // that page ended; any other page starts from the first row.
+            if (grid != dataGridView1 || cp != curr_page) curr_row = 0;
             curr_page = cp;
-            curr_row = 0;
             pages = p;
            
             g = e.Graphics;
@@ -191,6 +196,7 @@ namespace ADMIN.PRINT
             lOfs = (int)Math.Abs((lh - lineH) / 2f);
             
             e.HasMorePages = DrawDataGridView(boldFont, startOfset);
+            boldFont.Dispose();
 
             return e.HasMorePages;
         }
@@ -329,8 +335,8 @@ namespace ADMIN.PRINT
                                 {
                                     Color backColor = dr.InheritedStyle.BackColor;
                                     if (backColor == Color.White) backColor = dr.Cells[j].Style.BackColor;
-                                    g.FillRectangle(new SolidBrush(backColor),
-                                        columnPosition, rowPosition, dr.Cells[j].Size.Width + 5, lineH);
+                                    using (SolidBrush b = new SolidBrush(backColor))
+                                        g.FillRectangle(b, columnPosition, rowPosition, dr.Cells[j].Size.Width + 5, lineH);
                                 }
 
                                 if (printer.useVerticalLines)
@@ -540,12 +546,14 @@ namespace ADMIN.PRINT
         private void prepare(Color gc)
         {
             // Without colours the pens are black. With colours they take the grid's line colour.
+            if (hPen != null) { hPen.Dispose(); vPen.Dispose(); }
             hPen = new Pen(Color.Black, (float)printer.horizontalLineWidth);
             vPen = new Pen(Color.Black, (float)printer.verticalLineWidth);
 
 
             if (printer.useColors)
             {
+                hPen.Dispose(); vPen.Dispose();
                 hPen = new Pen(gc, (float)printer.horizontalLineWidth);
                 vPen = new Pen(gc, (float)printer.verticalLineWidth); 
             }
