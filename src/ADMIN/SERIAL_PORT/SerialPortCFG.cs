@@ -250,6 +250,8 @@ namespace ADMIN.SERIAL_PORT
                     string str = text.Replace(CR + LF, Terminal_koniecLinii);
                     if (!string.IsNullOrEmpty(Terminal_koniecLinii))
                         comm.WriteLine(str);
+                    else
+                        comm.Write(str);
                 }
             }
             catch (Exception ex)

@@ -23,8 +23,8 @@ namespace ADMIN.SERIAL_PORT
             }
             /// <summary>
             /// Matches either on the exact DeviceID, ignoring case and spaces, or on a caption that
-            /// contains the port name. The port name is stripped from the caption, so
-            /// "Communications Port (COM1)" becomes "Communications Port ".
+            /// contains the port name in brackets, so COM1 does not match "(COM10)". The port name is
+            /// stripped from the caption, so "Communications Port (COM1)" becomes "Communications Port ".
             /// </summary>
             public void tryUpdate(string qCOM, string longN)
             {
@@ -32,7 +32,7 @@ namespace ADMIN.SERIAL_PORT
                     longName = longN.Replace("(" + COM + ")", "").Replace(COM, "");
                 else
                 {
-                    if (longN.ToUpper().Trim().IndexOf(COM.ToUpper().Trim()) > -1)
+                    if (longN.ToUpper().Trim().IndexOf("(" + COM.ToUpper().Trim() + ")") > -1)
                         longName = longN.Replace("(" + COM + ")", "").Replace(COM, "");
                 }
             }
@@ -217,9 +217,10 @@ namespace ADMIN.SERIAL_PORT
         }
 
         /// <summary>
-        /// Runs on a serial-port worker thread, so received data goes to the UI through Invoke.
-        /// Invoke blocks this thread until the text is appended, and its exceptions, for example
-        /// during closing, are swallowed here.
+        /// Runs on a serial-port worker thread, so received data goes to the UI through BeginInvoke,
+        /// which does not wait for the UI thread; closing the port from the UI thread therefore
+        /// cannot wait on this thread while it waits on the UI. Its exceptions, for example after
+        /// closing, are swallowed here.
         /// </summary>
         private void serialPort1_DataReceived(object sender, SerialDataReceivedEventArgs e)
         {
@@ -227,14 +228,14 @@ namespace ADMIN.SERIAL_PORT
             {
                 if (!HexMode)
                     // wywołanie delegata z danymi - 
-                    this.Invoke(myDelegate, new object[] { serialPort1.ReadExisting() });
+                    this.BeginInvoke(myDelegate, new object[] { serialPort1.ReadExisting() });
                 else
                 {
                     // BytesToRead is a snapshot. Bytes arriving after it stay buffered for the
                     // next event.
                     byte[] buffer = new byte[serialPort1.BytesToRead];
                     serialPort1.Read(buffer, 0, buffer.Length);
-                    this.Invoke(myDelegate, new object[] { buffer });
+                    this.BeginInvoke(myDelegate, new object[] { buffer });
                 }
             }
             catch { }
@@ -475,7 +476,11 @@ namespace ADMIN.SERIAL_PORT
                                 byte[] bajty = ADMIN.PROCKI.HexStringToBytes(text);
                                 serialPort1.Write(bajty, 0, bajty.Length);
                             }
-                            catch { }
+                            catch (Exception ex)
+                            {
+                                textBox1.Text += "\r\nWystąpił błąd: " + ex.Message;
+                                return;
+                            }
                         }
                         // With Auto checked, the input is cleared after each send.
                         if (checkBox1.Checked)
