@@ -183,6 +183,7 @@ namespace ADMIN.D_BASE
                     DB_Test DB_Tst = new DB_Test(textBoxServerName.Text, radioButtonWindowsAuthentication.Checked, textBoxDatabase.Text,
                         textBoxUserName.Text, textBoxPass.Text, textBoxWin.Text, textBoxSQL.Text);
                     DB_Tst.ShowDialog();
+                    DB_Tst.Dispose();
                 }
             }
             catch (Exception Ex)
@@ -201,7 +202,7 @@ namespace ADMIN.D_BASE
                 if (IsValid())
                 {
                     // The values go into ConnectionString before Config.WriteConfig persists them.
-                    // On an exception the dialog is still closed, so unsaved edits are lost.
+                    // On an exception the error is shown and the dialog is still closed.
                     SAVE();
                     Config.WriteConfig();
                     this.Close();
@@ -209,7 +210,7 @@ namespace ADMIN.D_BASE
             }
             catch (Exception Ex)
             {
-                Log.AddException(Ex);
+                Log.ShowException(Ex);
                 this.Close();
             }
         }

@@ -48,16 +48,15 @@ namespace ADMIN.D_BASE
             String wye_Serwer="", wye_DBase = "", wye_login = "", wye_haslo = "", wye_win = "", wye_sql = "";
             Boolean wye_WinAuth=false;
             ConnectionString.GetConnectionStringElements(out wye_Serwer, out wye_WinAuth, out wye_DBase, out wye_login, out wye_haslo, out wye_win, out wye_sql);            
-            // Builds a server-level string with no database. This is the string written to the
-            // result box.
+            // Builds a server-level string with no database.
             String cs = ConnectionString.GenerateConnString(wye_Serwer, wye_WinAuth, "", wye_login, wye_haslo, wye_win, wye_sql);            
+
+            // Unless "server only" is checked, the query runs on the full configured connection
+            // string; the string it runs on is the one written to the result box.
+            if (!checkBox1.Checked) cs = ConnectionString.ConnString();
 
             this.textBoxRESULT.Text = "Wykonuję skrypt.\r\nConnectionString-> "+cs+"\r\n\r\n";
             Application.DoEvents();
-
-            // Unless "server only" is checked, the query runs on the full configured connection
-            // string instead of the one shown above.
-            if (!checkBox1.Checked) cs = ConnectionString.ConnString();
 
             DB_PROCKI df = new DB_PROCKI(textBoxQUERY.Text, cs);
             if (df.DB_READ())
