@@ -37,7 +37,7 @@ namespace Tests
         {
             Wmi("E:");
             Assert.Equal(new[] { "E:" }, getUSBdivers.getLogicalUsbDisks(false));
-            // E is no drive on this machine: reading its label throws, and the whole list is null
+            // E is no drive on this machine: DriveInfo refuses the name, and the whole list is null
             Assert.Null(getUSBdivers.getLogicalUsbDisks(true));
 
             Wmi("/");

@@ -46,10 +46,10 @@ namespace REGISTER
                             if (withLabel)
                             {
                                 // The first character of the caption, such as "E" from "E:", is
-                                // the drive letter passed to DriveInfo; reading VolumeLabel can
-                                // throw for a drive that is not ready.
+                                // the drive letter passed to DriveInfo; a drive that is not
+                                // ready, such as an empty card reader, gets an empty label.
                                 DriveInfo udisk = new DriveInfo(usbDisks[i][0].ToString());                      
-                                usbDisks[i] += " [" + udisk.VolumeLabel + "]";
+                                usbDisks[i] += " [" + (udisk.IsReady ? udisk.VolumeLabel : "") + "]";
                             }
                             i++;
                         }
