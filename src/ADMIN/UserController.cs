@@ -25,7 +25,7 @@ namespace ADMIN
                 if (listaUprawnien[i].ToLower() == userName.ToLower())
                     return i;
 
-            return 666;
+            return (int)uprawnienia.NoAccess;
         }
         public static bool IsInRole(string RoleName, int userAccesLevel)
         {
@@ -102,8 +102,8 @@ GO
 
 
 ";
-            string ccSStr = ConnectionString.ConnString();
-            DB_PROCKI db = new DB_PROCKI(s.Replace("#USERS#", USERS_TABLE).Replace("#DB#", new System.Data.SqlClient.SqlConnectionStringBuilder(ccSStr).InitialCatalog).Replace("\nGO", "\n"), ccSStr);
+            string connString = ConnectionString.ConnString();
+            DB_PROCKI db = new DB_PROCKI(s.Replace("#USERS#", USERS_TABLE).Replace("#DB#", new System.Data.SqlClient.SqlConnectionStringBuilder(connString).InitialCatalog).Replace("\nGO", "\n"), connString);
 
             object ob = db.DB_ExecuteNonQuery();
 
@@ -127,7 +127,7 @@ GO
         //gdy nie istnieje żaden inny użytkownik do tabeli jest wrzucany Admin
         public static bool AddAdminToEmptyTable()
         {
-            return AddNewUser("Administrator", "admin", "admin", 0, "", "");
+            return AddNewUser("Administrator", "admin", "admin", (int)uprawnienia.Administrator, "", "");
         }
 
     public static    bool AddNewUser(string uName, string uLogin, string uPass, int uAccessLevel, string uEmail, string uInfo)
@@ -190,7 +190,7 @@ GO
 
 
             if (uAccessLevel < 0 || uAccessLevel >= GroupController.Length)
-                uAccessLevel = 666;
+                uAccessLevel = (int)uprawnienia.NoAccess;
 
 
             try
@@ -286,11 +286,11 @@ UPDATE [" + USERS_TABLE + @"]
         public static    bool SaveCurrentUser()
         {
             isDirty = true;
-            bool ss = UpdateUser(userID, userName, userLogin, userPassword, (int)userAccessLevel, userEmail, userInfo, false);
-            if (ss)
+            bool saved = UpdateUser(userID, userName, userLogin, userPassword, (int)userAccessLevel, userEmail, userInfo, false);
+            if (saved)
                 isDirty = false;
 
-            return ss;
+            return saved;
         }
 
         
@@ -331,9 +331,9 @@ WHERE (userLogin = @p1) AND (userPassword = @p2) AND (isDeleted = 0)" ;
                       userLogin = db.myReader[2].ToString();
                       userPassword = db.myReader[3].ToString();
 
-                      int ss = 666;
-                      PROCKI.setInt(db.myReader[4].ToString(), ref ss, true);
-                      userAccessLevel = (uprawnienia)ss;
+                      int accessLevel = (int)uprawnienia.NoAccess;
+                      PROCKI.setInt(db.myReader[4].ToString(), ref accessLevel, true);
+                      userAccessLevel = (uprawnienia)accessLevel;
 
                       userEmail = db.myReader[5].ToString();
                       userInfo = db.myReader[6].ToString();
@@ -388,12 +388,12 @@ public  static void LogOut()
            DB_PROCKI db = new DB_PROCKI(querySQLString);
 
            db.DB_Add_Param("login", login);
-           object dd =  db.DB_ExecuteScalar();
+           object count =  db.DB_ExecuteScalar();
             db.Dispose();
 
-           if (PROCKI.IsNotNull(dd))
+           if (PROCKI.IsNotNull(count))
            {
-               int i = Convert.ToInt32(dd);
+               int i = Convert.ToInt32(count);
                if(i>0)
                    output = true;
            }
@@ -432,7 +432,7 @@ public  static void LogOut()
             uName="";
             uLogin="";
             uPassENC="";
-            uAccessLevel=666;
+            uAccessLevel=(int)uprawnienia.NoAccess;
             uEmail="";
             uInfo="";
             uGuid="";
@@ -482,9 +482,9 @@ WHERE (userID= @p1)";
                     uLogin = db.myReader[2].ToString();
                     uPassENC = db.myReader[3].ToString();
 
-                    int ss = 666;
-                    PROCKI.setInt(db.myReader[4].ToString(), ref ss, true);
-                    uAccessLevel = ss;
+                    int accessLevel = (int)uprawnienia.NoAccess;
+                    PROCKI.setInt(db.myReader[4].ToString(), ref accessLevel, true);
+                    uAccessLevel = accessLevel;
 
                     uEmail = db.myReader[5].ToString();
                     uInfo = db.myReader[6].ToString();
