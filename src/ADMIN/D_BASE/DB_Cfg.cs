@@ -73,10 +73,9 @@ namespace ADMIN.D_BASE
         {
             try
             {
-                string file = INIT.downloadDBurl;
                 // Show command 1 opens the download address in a normal window through the shell's
                 // default handler.
-                Win32.ShellExecute(0, "Open", file, "", "", 1);
+                Win32.ShellExecute(0, "Open", INIT.downloadDBurl, "", "", 1);
             }
             catch (Exception ex)
             {

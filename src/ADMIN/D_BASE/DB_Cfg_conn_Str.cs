@@ -115,7 +115,7 @@ namespace ADMIN.D_BASE
             }
         }
         /// <summary>
-        /// Clears old markers, then marks every failing field at once. isvalid is set true when any
+        /// Clears old markers, then marks every failing field at once. hasError is set true when any
         /// check fails, and the result is its negation. User name and both passwords are checked
         /// only under SQL login.
         /// </summary>
@@ -123,17 +123,17 @@ namespace ADMIN.D_BASE
         {
             errorProvider1.Clear();
 
-            bool isvalid = false;
+            bool hasError = false;
 
             if (string.IsNullOrEmpty(textBoxServerName.Text))
             {
-                isvalid = true;
+                hasError = true;
                 errorProvider1.SetError(textBoxServerName, "Należy podać nazwę serwera");
             }
 
             if (string.IsNullOrEmpty(textBoxDatabase.Text)) 
             {
-                isvalid = true;
+                hasError = true;
                 errorProvider1.SetError(textBoxDatabase, "Należy podać bazę danych");
             }
 
@@ -141,22 +141,22 @@ namespace ADMIN.D_BASE
             {
                 if (string.IsNullOrEmpty(textBoxUserName.Text))
                 {
-                    isvalid = true;
+                    hasError = true;
                     errorProvider1.SetError(textBoxUserName, "Należy podać nazwę użytkownika");
                 }
                 if (string.IsNullOrEmpty(textBoxPass.Text))
                 {
-                    isvalid = true;
+                    hasError = true;
                     errorProvider1.SetError(textBoxPass, "Należy podać hasło");
                 }
                 // An empty confirmation fails even when the password is also empty.
                 if (string.IsNullOrEmpty(textBoxConfirmPass.Text) || textBoxPass.Text != textBoxConfirmPass.Text)
                 {
-                    isvalid = true;
+                    hasError = true;
                     errorProvider1.SetError(textBoxConfirmPass, "Należy poprawnie powtórzyć hasło");
                 }
             }
-            return !isvalid;
+            return !hasError;
         }
         private void DB_Cfg_conn_Str_Load(object sender, EventArgs e)
         {
@@ -285,19 +285,19 @@ namespace ADMIN.D_BASE
         private void buttonSearchDatabase_Click(object sender, EventArgs e)
         {
             // The search uses the credentials currently typed, not the saved ones.
-            DB_Search DB_Recept = new DB_Search(textBoxServerName.Text, radioButtonWindowsAuthentication.Checked, textBoxDatabase.Text,
+            DB_Search DB_Srch = new DB_Search(textBoxServerName.Text, radioButtonWindowsAuthentication.Checked, textBoxDatabase.Text,
                                                                         textBoxUserName.Text, textBoxPass.Text, textBoxWin.Text, textBoxSQL.Text);
-            if (DB_Recept.ShowDialog() == DialogResult.OK)
+            if (DB_Srch.ShowDialog() == DialogResult.OK)
             {
                 // An empty selection leaves the field as it was.
-                if (DB_Recept.dbName != "")
+                if (DB_Srch.dbName != "")
                 {
-                    textBoxDatabase.Text = DB_Recept.dbName;
+                    textBoxDatabase.Text = DB_Srch.dbName;
                     buttonGenerujConnString_Click(null, null);
                 }
             };
             // A form shown with ShowDialog is not disposed on close, so it is disposed here.
-            DB_Recept.Dispose();
+            DB_Srch.Dispose();
         }
         private void buttonDefSerwer_Click(object sender, EventArgs e)
         {
@@ -308,16 +308,16 @@ namespace ADMIN.D_BASE
         {
             // The parameterless DB_Search is used here, and its dbName result goes into the server
             // box.
-            DB_Search DB_Recept = new DB_Search();
-            if (DB_Recept.ShowDialog() == DialogResult.OK)
+            DB_Search DB_Srch = new DB_Search();
+            if (DB_Srch.ShowDialog() == DialogResult.OK)
             {
-                if (DB_Recept.dbName != "")
+                if (DB_Srch.dbName != "")
                 {
-                    textBoxServerName.Text = DB_Recept.dbName;
+                    textBoxServerName.Text = DB_Srch.dbName;
                     buttonGenerujConnString_Click(null, null);
                 }
             };
-            DB_Recept.Dispose();
+            DB_Srch.Dispose();
         }
         /// <summary>
         /// Both radio buttons use this handler, so it reads the SQL radio state whatever the

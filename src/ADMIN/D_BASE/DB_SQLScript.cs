@@ -26,7 +26,7 @@ namespace ADMIN.D_BASE
         public static String defaultScript = "Select GetDate()";
         public static bool connectOnlyToServer = false;        
 
-        private void DB_Attach_Load(object sender, EventArgs e)
+        private void DB_SQLScript_Load(object sender, EventArgs e)
         {
             PROCKI.loadFormSize(this);
             Log.Add(this, Log.Event.LOAD);
@@ -37,7 +37,7 @@ namespace ADMIN.D_BASE
 
         
 
-        private void DB_Attach_FormClosed(object sender, FormClosedEventArgs e)
+        private void DB_SQLScript_FormClosed(object sender, FormClosedEventArgs e)
         {
             PROCKI.saveFormSize(this);
             Log.Add(this, Log.Event.CLOSE);
@@ -249,8 +249,8 @@ namespace ADMIN.D_BASE
             this.ShowInTaskbar = false;
             this.StartPosition = FormStartPosition.CenterParent;
             this.Text = "Wykonaj skrypt SQL";
-            this.FormClosed += new FormClosedEventHandler(this.DB_Attach_FormClosed);
-            this.Load += new System.EventHandler(this.DB_Attach_Load);
+            this.FormClosed += new FormClosedEventHandler(this.DB_SQLScript_FormClosed);
+            this.Load += new System.EventHandler(this.DB_SQLScript_Load);
             ((System.ComponentModel.ISupportInitialize)(this.errorProvider1)).EndInit();
             this.panel1.ResumeLayout(false);
             this.panel1.PerformLayout();

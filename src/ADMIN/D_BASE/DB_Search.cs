@@ -62,7 +62,7 @@ namespace ADMIN.D_BASE
         /// The work starts from timerTest instead of here, so the form can show and paint before
         /// the blocking query or network search runs on the UI thread.
         /// </summary>
-        private void DB_InstallScript_Load(object sender, EventArgs e)
+        private void DB_Search_Load(object sender, EventArgs e)
         {
             PROCKI.loadFormSize(this);
             Log.Add(this, Log.Event.LOAD);
@@ -316,7 +316,7 @@ namespace ADMIN.D_BASE
             Close();
         }
 
-        private void DB_Test_FormClosed(object sender, FormClosedEventArgs e)
+        private void DB_Search_FormClosed(object sender, FormClosedEventArgs e)
         {
             PROCKI.saveFormSize(this);
             Log.Add(this, Log.Event.CLOSE);
@@ -474,8 +474,8 @@ namespace ADMIN.D_BASE
             this.ShowInTaskbar = false;
             this.StartPosition = FormStartPosition.CenterScreen;
             this.Text = "Wyszukiwanie  baz danych";
-            this.FormClosed += new FormClosedEventHandler(this.DB_Test_FormClosed);
-            this.Load += new System.EventHandler(this.DB_InstallScript_Load);
+            this.FormClosed += new FormClosedEventHandler(this.DB_Search_FormClosed);
+            this.Load += new System.EventHandler(this.DB_Search_Load);
             this.panel2.ResumeLayout(false);
             this.panel1.ResumeLayout(false);
             this.panel1.PerformLayout();
