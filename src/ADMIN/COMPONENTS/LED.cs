@@ -177,10 +177,10 @@ namespace ADMIN.COMPONENTS
             {
                 case LEDTypes.NO_ACTIVE:
                     // Same bitmap for both states, so toggling shows no change.
-                    wypelnijLede(global::ADMIN.Properties.Resources.B_LED_not_avail, global::ADMIN.Properties.Resources.B_LED_not_avail); ;
+                    wypelnijLede(global::ADMIN.Properties.Resources.B_LED_not_avail, global::ADMIN.Properties.Resources.B_LED_not_avail);
                     break;
                 case LEDTypes.RED:
-                    wypelnijLede(global::ADMIN.Properties.Resources.R_LED_OFF, global::ADMIN.Properties.Resources.R_LED_ON); ;
+                    wypelnijLede(global::ADMIN.Properties.Resources.R_LED_OFF, global::ADMIN.Properties.Resources.R_LED_ON);
                     break;
                 case LEDTypes.GREEN:
                     wypelnijLede(global::ADMIN.Properties.Resources.G_LED_OFF, global::ADMIN.Properties.Resources.G_LED_ON);
@@ -204,15 +204,15 @@ namespace ADMIN.COMPONENTS
         /// <summary>
         /// Laduje do Leda dany zasob, zaleznie od stanu diody daj for on albo off
         /// </summary>
-        /// <param name="bitmap">Resource jak powinna wygladac dioda gdy jest OFF</param>
-        /// <param name="bitmap_2">Resource jak powinna wygladac dioda gdy jest ON</param>
-        private void wypelnijLede( Bitmap bitmap, Bitmap bitmap_2)
+        /// <param name="offBitmap">Resource jak powinna wygladac dioda gdy jest OFF</param>
+        /// <param name="onBitmap">Resource jak powinna wygladac dioda gdy jest ON</param>
+        private void wypelnijLede( Bitmap offBitmap, Bitmap onBitmap)
         {
             // Any state other than OFF shows the ON bitmap.
             if (this._stanLEDy == LEDState.OFF)
-                Leda.BackgroundImage = bitmap;
+                Leda.BackgroundImage = offBitmap;
             else
-                Leda.BackgroundImage = bitmap_2;
+                Leda.BackgroundImage = onBitmap;
         }
 
         private void LED_Load(object sender, EventArgs e)

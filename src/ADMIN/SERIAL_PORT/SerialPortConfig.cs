@@ -105,7 +105,7 @@ namespace ADMIN.SERIAL_PORT
             InitializeComponent();
         }
 
-        private void ComConfig_Load(object sender, EventArgs e)
+        private void SerialPortConfig_Load(object sender, EventArgs e)
         {
             checkBoxHEX_CheckedChanged(null, null);
             // The designer size becomes the minimum before the saved size is restored, so a
@@ -126,14 +126,14 @@ namespace ADMIN.SERIAL_PORT
                 for (int i = 0; i < portyCOM.Length; i++)
                     wszystkiePortyCOM[i] = new ComName(portyCOM[i]);
                 // zmapowanie nazwy portu i przypisanie mu bardziej opisowej nazwy
-                ManagementObjectSearcher arama = new ManagementObjectSearcher(@"SELECT * FROM WIN32_SerialPort");
+                ManagementObjectSearcher searcher = new ManagementObjectSearcher(@"SELECT * FROM WIN32_SerialPort");
                 string dtId, dtName;
                 // Every WMI entry is offered to every port, and a later match overwrites an
                 // earlier longName.
-                foreach (ManagementObject aygit in arama.Get())
+                foreach (ManagementObject portInfo in searcher.Get())
                 {
-                    dtId = aygit.GetPropertyValue("DeviceID").ToString();
-                    dtName = aygit.GetPropertyValue("Caption").ToString();
+                    dtId = portInfo.GetPropertyValue("DeviceID").ToString();
+                    dtName = portInfo.GetPropertyValue("Caption").ToString();
                     for (int i = 0; i < wszystkiePortyCOM.Length; i++)
                         wszystkiePortyCOM[i].tryUpdate(dtId, dtName);
                 }
@@ -1080,7 +1080,7 @@ namespace ADMIN.SERIAL_PORT
             StartPosition = FormStartPosition.CenterParent;
             Text = "Konfiguracja portu szeregowego";
             FormClosing += SerialPortConfig_FormClosing;
-            Load += ComConfig_Load;
+            Load += SerialPortConfig_Load;
             panel2.ResumeLayout(false);
             panel1.ResumeLayout(false);
             panel1.PerformLayout();
