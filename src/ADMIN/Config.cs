@@ -24,26 +24,26 @@ namespace ADMIN
 
             if (ini == null)
             {
-                string t = INIT.exePathB + FileName,
-                       d = System.IO.Path.GetDirectoryName(t);
+                string file = INIT.exePathB + FileName,
+                       dir = System.IO.Path.GetDirectoryName(file);
 
-                if (!System.IO.Directory.Exists(d)) System.IO.Directory.CreateDirectory(d);
-                string tin = t;
+                if (!System.IO.Directory.Exists(dir)) System.IO.Directory.CreateDirectory(dir);
+                string source = file;
                 // The second fallback is checked only when neither the main path nor the first
                 // fallback exists, so the first fallback wins when both are present.
-                if (!System.IO.File.Exists(tin) && !string.IsNullOrEmpty(ifBadFileName1)) tin = INIT.exePathB + ifBadFileName1;
-                if (!System.IO.File.Exists(tin) && !string.IsNullOrEmpty(ifBadFileName2)) tin = INIT.exePathB + ifBadFileName2;
+                if (!System.IO.File.Exists(source) && !string.IsNullOrEmpty(ifBadFileName1)) source = INIT.exePathB + ifBadFileName1;
+                if (!System.IO.File.Exists(source) && !string.IsNullOrEmpty(ifBadFileName2)) source = INIT.exePathB + ifBadFileName2;
                 // The copy happens only when a fallback was found; File.Copy never overwrites here
-                // because t is known not to exist when tin differs from it.
-                if (System.IO.File.Exists(tin) && tin != t)
+                // because file is known not to exist when source differs from it.
+                if (System.IO.File.Exists(source) && source != file)
                 {
-                    System.IO.File.Copy(tin, t);
+                    System.IO.File.Copy(source, file);
                 }
 
                 // The encryption flags are read at construction time, so changing IsEncrypted
                 // afterwards has no effect until a forced reload.
-                ini = new INI_FILES(t, IsEncrypted, AllowToNotEncrypted);
-                currentFileName = t;
+                ini = new INI_FILES(file, IsEncrypted, AllowToNotEncrypted);
+                currentFileName = file;
             }
         }
         public static void Load_config(bool force_reload, bool _IsEncrypted, bool _AllowToNotEncrypted)

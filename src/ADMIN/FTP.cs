@@ -367,13 +367,11 @@ namespace ADMIN
 					ftpResponse = (FtpWebResponse)ftpRequest.GetResponse();
 					ftpStream = ftpResponse.GetResponseStream();
 
-					Stream result = new MemoryStream();
-
 					//prepare for 
 					byte[] bytes = new byte[2];
 					
 					//read first
-					int length = ftpStream.Read(bytes, 0, 2);
+					ftpStream.Read(bytes, 0, 2);
 					ret = true;
 				}
 				catch (Exception ex)

@@ -399,7 +399,7 @@ namespace ADMIN
 				for (int i = SectionLine + 1; i < file.Count; i++)
 				{
 					if (isSection(file[i].ToString()) == true) return -1;
-					if (Key.ToString().ToLower() == getKeyString(file[i].ToString()).ToLower())
+					if (Key.ToLower() == getKeyString(file[i].ToString()).ToLower())
 						return i;
 				}
 			}

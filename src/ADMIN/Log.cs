@@ -125,8 +125,8 @@ namespace ADMIN
         {
             try
             {
-                string us = INIT.exePathB + logSubFolder;
-                string[] logi = Directory.GetFiles(us, "*.log");
+                string logFolder = INIT.exePathB + logSubFolder;
+                string[] logi = Directory.GetFiles(logFolder, "*.log");
                 // Keeps the newest lastDays files by count, not by age. Date-based names sort in
                 // time order, so after sorting the oldest come first and are deleted.
                 if (logi != null && logi.Length > lastDays)

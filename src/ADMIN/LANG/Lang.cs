@@ -646,7 +646,7 @@ namespace ADMIN.LANG
                     r = getText(sect, key, defValEN);
                     break;
                 case internalLangConvertType.EN:
-                    r = defValEN; ;
+                    r = defValEN;
                     break;
                 case internalLangConvertType.PL:
                     r = defValPL;
