@@ -402,11 +402,11 @@ namespace ADMIN.PRINT
                                     }
                                     else
                                     {
-                                        string rr = "";
+                                        string text = "";
                                         if (!PROCKI.isDBNull(o))
-                                            rr = o.ToString();
+                                            text = o.ToString();
 
-                                        DrawString(rr
+                                        DrawString(text
                                         , f, RectangleF.FromLTRB(0, 0, dr.Cells[j].Size.Width, 0), inalign
                                         , (float)columnPosition + bo, (float)(rowPosition + lOfs), FontColor);
                                     }
@@ -461,8 +461,8 @@ namespace ADMIN.PRINT
                                 // This branch is reached only when page 1 ends at a marker row. It
                                 // scales the rows that fitted to a full usable height, then
                                 // divides the remaining rows by that figure.
-                                double ii = ((rect.Height - 40) * (i + 1)) / rowPosition;
-                                pages = (int)((dataGridView1.Rows.Count - 1) / ii);
+                                double rowsPerPage = ((rect.Height - 40) * (i + 1)) / rowPosition;
+                                pages = (int)((dataGridView1.Rows.Count - 1) / rowsPerPage);
                             }
 
                             // Every marker row in the grid adds one page. Once any marker is
