@@ -126,42 +126,42 @@ namespace REGISTER
         /// <summary>
         /// parsuj dysk
         /// </summary>
-        /// <param name="_driveLetter"></param>
+        /// <param name="driveLetter"></param>
         /// <returns></returns>
-        private static string matchDriveLetterWithSerial(string _driveLetter)
+        private static string matchDriveLetterWithSerial(string driveLetter)
         {
 
             string[] Info;
-            string driveLetter;
-            string tempString;
+            string diskIndex;
+            string dependentDrive;
             ManagementObjectSearcher searcher =
             new ManagementObjectSearcher("SELECT * FROM Win32_LogicalDiskToPartition");
 
             foreach (ManagementObject queryObj in searcher.Get())
             {
                 Info = null;
-                tempString =
+                dependentDrive =
                   getValueInQuotes(queryObj["Dependent"].ToString());
                 Info =
                     getValueInQuotes(queryObj["Antecedent"].ToString()).Split(',');
                 // Antecedent reads like "Disk #1, Partition #0"; dropping six characters leaves
                 // "1", the disk index matched against PHYSICALDRIVE1.
-                driveLetter =
+                diskIndex =
                     Info[0].Remove(0, 6).Trim(); // removes "Disk #" and trims
 
-                if (tempString == _driveLetter)
+                if (dependentDrive == driveLetter)
                 {
 
                     ManagementObjectSearcher searcherDriveInfoCollection =
                         new ManagementObjectSearcher("SELECT * FROM Win32_DiskDrive");
 
-                    foreach (ManagementObject queryObj3 in searcherDriveInfoCollection.Get())
+                    foreach (ManagementObject diskDrive in searcherDriveInfoCollection.Get())
                     {
                         // Only a USB drive matches, so a letter on an internal disk returns "" and
                         // the caller falls back.
-                        if ((queryObj3["Name"].ToString() == ("\\\\.\\PHYSICALDRIVE" + driveLetter)) & (queryObj3["InterfaceType"].ToString() == "USB"))
+                        if ((diskDrive["Name"].ToString() == ("\\\\.\\PHYSICALDRIVE" + diskIndex)) & (diskDrive["InterfaceType"].ToString() == "USB"))
                         {
-                            return parseSerialFromDeviceID(queryObj3["PNPDeviceID"].ToString());
+                            return parseSerialFromDeviceID(diskDrive["PNPDeviceID"].ToString());
                         }
                     }
                 } // End of if statement
